@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MapContants : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
