@@ -505,7 +505,7 @@ public class LobbyGUIManager : MonoBehaviour
 	#region MessagePopUp
 	public void ShowNetworknotReachable()
 	{
-		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy && messageNormalPopup.GetType()==MessagePopupType.NETWORKNOTREACHABLE){
+		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy && messageNormalPopup.GetType()==(int)MessagePopupType.NETWORKNOTREACHABLE){
 			return;
 		}
 		SetMessageNormalPopup(TextManager.Instance.Find(delegate (TextManager.TextData t) {
@@ -515,7 +515,7 @@ public class LobbyGUIManager : MonoBehaviour
 
 	public void ShowLoginInvailid()
 	{
-		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy && messageNormalPopup.GetType()==MessagePopupType.NETWORKNOTREACHABLE){
+		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy && messageNormalPopup.GetType()==(int)MessagePopupType.NETWORKNOTREACHABLE){
 			return;
 		}
 		
@@ -526,7 +526,7 @@ public class LobbyGUIManager : MonoBehaviour
 	
 	public void ShowBlockUser()
 	{
-		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy&& messageNormalPopup.GetType()==MessagePopupType.NETWORKNOTREACHABLE){
+		if(instance.messageNormalPopup.gameObject.activeInHierarchy && instance.messagePopup.activeInHierarchy&& messageNormalPopup.GetType()==(int)MessagePopupType.NETWORKNOTREACHABLE){
 			return;
 		}
 		
@@ -551,10 +551,10 @@ public class LobbyGUIManager : MonoBehaviour
 		}
 	}
 	
-	public static void SetMessageNormalPopup (string message, int btnType, MessagePopupType okType = MessagePopupType.NONE,GameObject reObject =null)
+	public static void SetMessageNormalPopup (string message, int btnType = 0, MessagePopupType okType = MessagePopupType.NONE,GameObject reObject =null)
 	{
         SetMessagePopup(true);
-		instance.messageNormalPopup.SetMessage(message, btnType, okType, reObject);
+		instance.messageNormalPopup.SetMessage(message, btnType, (int)okType, reObject);
 	}
 	
 	public static bool isShowMessagePopuup ()
@@ -1247,13 +1247,13 @@ public void OnReenlistPopup(){
 			zepeLoginRewardObject.SetActive(false);
 			
 			EnableTouchBlockPanel(true);
-			GameWebManager.Instance.RequestZepe(base.gameObject);
+			GameWebManager.Instance.RequestBranodor(base.gameObject);
 			return;
 		}
 		
 	}
 	
-	public void OnZepeGameLogInComplete()
+	public void OnBranodorGameLogInComplete()
 	{
 		EnableTouchBlockPanel(false);
 		
@@ -1262,7 +1262,7 @@ public void OnReenlistPopup(){
 		zepeLoginRewardObject.SetActive(false);
 	}
 	
-	public void OnZepeGameLogInError()
+	public void OnBranodorGameLogInError()
 	{
 		EnableTouchBlockPanel(false);
 	}

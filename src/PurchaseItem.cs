@@ -15,7 +15,7 @@ public class PurchaseItem : MonoBehaviour
 		}
 
 		string message = string.Format(TextManager.Instance.Find(p1 => p1.id == 91).text, m_Currency, gem);
-		LobbyGUIManager.SetMessageNormalPopup(message, 1, 2, gameObject);
+		LobbyGUIManager.SetMessageNormalPopup(message, 1, MessagePopupType.OPENSHOP, gameObject);
 	}
 
 	public void OnOk()

@@ -12,7 +12,7 @@ public class ShopGemToCoin : MonoBehaviour {
 		if(GameData.ruby < m_Gem)
 		{
 			TapjoyManager.Instance.PlacementRequest("InsufficientCurrency", true);
-			LobbyGUIManager.SetMessageNormalPopup(TextManager.Instance.Find(t1 => t1.id == 86).text, 0, 2, gameObject);
+			LobbyGUIManager.SetMessageNormalPopup(TextManager.Instance.Find(t1 => t1.id == 86).text, 0, MessagePopupType.OPENSHOP, gameObject);
 			m_Oktype = 1;
 			return;
 		}
@@ -26,7 +26,7 @@ public class ShopGemToCoin : MonoBehaviour {
 		string strRuby = m_Gem.ToString("#,##0");
 		string message = string.Format(TextManager.Instance.Find(t1 => t1.id == 89).text, strRuby, strCoin);
 		m_Oktype = 0;
-		LobbyGUIManager.SetMessageNormalPopup(message, 1, 2, gameObject);
+		LobbyGUIManager.SetMessageNormalPopup(message, 1, MessagePopupType.OPENSHOP, gameObject);
 
 	}
 
@@ -47,7 +47,7 @@ public class ShopGemToCoin : MonoBehaviour {
 		LobbyGUIManager.Instance.EnableTouchBlockPanel(false);
 		if(error == 0)
 		{
-			LobbyGUIManager.SetMessageNormalPopup(TextManager.Instance.Find(t1 => t1.id == 86).text, 0, 2, gameObject);
+			LobbyGUIManager.SetMessageNormalPopup(TextManager.Instance.Find(t1 => t1.id == 86).text, 0, MessagePopupType.OPENSHOP, gameObject);
 			m_Oktype = 1;
 		}
 		else if(error == 1)

@@ -1,0 +1,69 @@
+// Stand-in for the Tapjoy SDK (ads and offerwall). Nothing is shown: a placement, a video or the offerwall reports what it
+// would show and closes at the next frame. Connecting always succeeds; a video plays to its end unless the
+// TAPJOY_VIDEO setting is 0; the virtual-currency balance the offerwall and videos earn is kept here and grows by
+// the amount the TAPJOY_EARN setting gives (default 0: nothing was earned).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TapjoyUnity
+{
+	public static class Tapjoy
+	{
+		public static event Action OnVideoStart;
+		public static event Action<string> OnVideoError;
+		public static event Action OnVideoComplete;
+		public static event Action<string, int> OnGetCurrencyBalanceResponse;
+		public static event Action<string, int> OnSpendCurrencyResponse;
+
+		public static bool VideoAvailable = Environment.GetEnvironmentVariable("TAPJOY_VIDEO") != "0";
+		public static int Earned = int.Parse(Environment.GetEnvironmentVariable("TAPJOY_EARN") ?? "0");
+		public static readonly List<string> Shown = new List<string>();
+		static int balance;
+
+		public static bool IsConnected { get; private set; }
+		public static void Connect() { IsConnected = true; Debug.Log("Tapjoy stand-in: connected"); }
+
+		public static void ShowOffers()
+		{
+			Debug.Log("Tapjoy stand-in: would show the offerwall");
+			Shown.Add("offerwall");
+			balance += Earned;
+		}
+		internal static void PlayVideo(string placement)
+		{
+			Debug.Log("Tapjoy stand-in: would play the video of " + placement);
+			Shown.Add(placement);
+			if (OnVideoStart != null) OnVideoStart();
+			if (!VideoAvailable) { if (OnVideoError != null) OnVideoError("no video"); return; }
+			balance += Earned;
+			if (OnVideoComplete != null) OnVideoComplete();
+		}
+		public static void GetCurrencyBalance() { if (OnGetCurrencyBalanceResponse != null) OnGetCurrencyBalanceResponse("ruby", balance); }
+		public static void SpendCurrency(int amount)
+		{
+			balance -= Math.Min(amount, balance);
+			if (OnSpendCurrencyResponse != null) OnSpendCurrencyResponse("ruby", balance);
+		}
+	}
+
+	public class TJPlacement
+	{
+		public readonly string name;
+		bool requested;
+		public Action<TJPlacement> OnContentDismiss;
+		TJPlacement(string name) { this.name = name; }
+		public static TJPlacement CreatePlacement(string name) { return new TJPlacement(name); }
+		public void RequestContent() { requested = Tapjoy.IsConnected; }
+		public bool IsContentReady() { return requested && (!name.StartsWith("Video") || Tapjoy.VideoAvailable); }
+		public void ShowContent()
+		{
+			if (!IsContentReady()) return;
+			requested = false;
+			if (name.StartsWith("Video")) { Tapjoy.PlayVideo(name); return; }
+			Debug.Log("Tapjoy stand-in: would show placement " + name);
+			Tapjoy.Shown.Add(name);
+			if (OnContentDismiss != null) OnContentDismiss(this);
+		}
+	}
+}

@@ -1,0 +1,131 @@
+// The title screen: the start, tap to start, maintenance, sign-in and the login chain, the user name, the exit dialog
+// and the notices (issues 2 and 3).
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TitleTests
+{
+	static bool Shown(MonoBehaviour panel) { return panel.gameObject.activeInHierarchy; }
+
+	[Fact]
+	public void TitleComesUpWithTheTouchLabelBlinking()
+	{
+		using (Game game = new Game())
+		{
+			UITexture touch = Game.Find<Title>().touchScreen;
+			float a = touch.alpha;
+			Host.Frame();
+			float b = touch.alpha;
+			Host.Run(0.7f);
+			Assert.NotEqual(a, b);
+			Assert.NotEqual(b, touch.alpha);
+			Assert.Contains("Title/touch alpha", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void BackKeyOpensTheExitDialogAndASecondBackClosesIt()
+	{
+		using (Game game = new Game())
+		{
+			Title title = Game.Find<Title>();
+			game.Do("key Escape");
+			Assert.True(Shown(title.m_ExitPanel));
+			game.Do("key Escape");
+			Assert.False(Shown(title.m_ExitPanel));
+		}
+	}
+
+	[Fact]
+	public void TablesAndTextsReadBackThroughGameDataAndTextManager()
+	{
+		using (Game game = new Game())
+		{
+			game.Veteran();
+			game.Login();
+			Assert.Equal(1000, GameData.Instance.getOrgCharData(0).hp_base);
+			Assert.Equal("Private I", GameData.rankData.Find(r => r.level == 1).name);
+			Assert.Equal("Tarantula", Game.Text(104));
+			Assert.Contains("\"Tarantula\"", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void ATapInTheTopOrBottomBandDoesNothing()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("tap 0.5 0.95", "tap 0.5 0.05", "wait 1");
+			Assert.Empty(game.Server.Store.Users);
+			Assert.True(Game.Find<Title>().touchScreen.gameObject.activeInHierarchy);
+		}
+	}
+
+	[Fact]
+	public void MaintenanceShowsItsNoticeAndStopsTheLogin()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.Settings.Maintenance = true;
+			game.Server.Settings.MaintenanceTitle = "Closed today";
+			game.Do("tap", "wait 1");
+			Assert.True(Shown(Game.Find<Title>().m_ExitNoticePanel));
+			Assert.Contains("\"Closed today\"", game.Screen);
+			Assert.Contains("\"" + game.Server.Settings.MaintenanceContents + "\"", game.Screen);
+			Assert.Empty(game.Server.Store.Users);
+		}
+	}
+
+	[Fact]
+	public void ANewGuestSignsInNamesItselfAndReachesTheLobby()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.Settings.Events.Clear();
+			game.Do("tap", "wait 2");
+			Assert.True(Shown(Game.Find<Title>().m_userNamePanel));
+			game.Do("type Neo", "click Title.OnInputUserName", "wait 3");
+			Assert.Equal("Test", Application.loadedLevelName);
+			GameServer.User user = game.Server.Store.Users.Values.Single();
+			Assert.Equal("Neo", user.Name);
+			Assert.Equal(user.Id, GameData.userID);
+			Assert.Equal(user.Guest, GameData.GuestNumber);
+			Assert.Contains("m_userNameLabel \"Neo\"", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheLoginChainFillsGameDataAndASecondStartIsTheSamePlayer()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		using (GameServer.Server server = GameServer.Server.Start(0))
+		{
+			GameServer.User user;
+			using (Game first = new Game(server: server, prefsFile: prefs))
+			{
+				user = first.Veteran("Twice");
+				user.Coin = 4321;
+				user.Ruby = 12;
+				user.BestScore = 777;
+				user.Characters[0].Level = 3;
+				first.Login();
+				Assert.Equal(user.Id, GameData.userID);
+				Assert.Equal(4321, GameData.Coin);
+				Assert.Equal(12, GameData.ruby);
+				Assert.Equal(777, GameData.bestScore);
+				Assert.Equal(3, GameData.GetCharacterData(0).level);
+				Assert.Equal(2f, GameData.m_EventCoinMultipleValue);
+				Assert.Contains("http://203.0.113.10/p2/eventBoards/viewevent?id=1", MeldedorActivity.Opened);
+				Assert.Contains("goldLabel0 \"4,321\"", first.Screen);
+			}
+			using (Game second = new Game(server: server, prefsFile: prefs))
+			{
+				second.Login();
+				Assert.Equal(user.Id, GameData.userID);
+				Assert.Single(server.Store.Users);
+			}
+		}
+		System.IO.File.Delete(prefs);
+	}
+}
