@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
@@ -70,7 +70,11 @@ public static class Scenes
 			Object(lobby, screen).SetActive(false);
 		foreach (string panel in new[] { "attributePopup", "skillPopup", "reenlistPopup", "m_confirmAdPopup", "tutorialRewardDialog" })
 			Object(lobby, panel).SetActive(false);
+		Run();
 	}
+
+	// The run's part of the "Test" scene (the HUD, the map, the pools): see RunScene.cs.
+	static partial void Run();
 
 	static GameObject Object(Component owner, string field)
 	{

@@ -128,4 +128,107 @@ public class TitleTests
 		}
 		System.IO.File.Delete(prefs);
 	}
+
+	[Fact]
+	public void TheUserNameIsCheckedHereAndByTheServer()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.Store.NewUser(game.Server.Settings).Name = "Taken";
+			Title title = Game.Find<Title>();
+			game.Do("tap", "wait 2", "type A", "click Title.OnInputUserName");
+			Assert.Contains(Game.TitleText(8), game.Screen);
+			game.Do("click TitleMessagePanel.OnOk", "type TooLongName", "click Title.OnInputUserName");
+			Assert.Contains(Game.TitleText(8), game.Screen);
+			game.Do("click TitleMessagePanel.OnOk", "type Al Bo", "click Title.OnInputUserName");
+			Assert.Contains(Game.TitleText(10), game.Screen);
+			game.Do("click TitleMessagePanel.OnOk", "type Taken", "click Title.OnInputUserName", "wait 1");
+			Assert.Contains(Game.TitleText(9), game.Screen);
+			Assert.True(Shown(title.m_userNamePanel));
+			game.Do("click TitleMessagePanel.OnOk", "type Fresh", "click Title.OnInputUserName", "wait 3");
+			Assert.Equal("Test", Application.loadedLevelName);
+			Assert.NotNull(game.Server.Store.ByName("Fresh"));
+		}
+	}
+
+	[Fact]
+	public void TheExitDialogShowsTheBannerAndQuitsThroughTheExitAdOrCloses()
+	{
+		using (Game game = new Game())
+		{
+			Title title = Game.Find<Title>();
+			game.Do("key Escape");
+			Assert.Equal(1, ExitBannerManager.Instance.BigBannerImage.width);
+			Assert.StartsWith("http://game-server.example/", ExitBannerManager.Instance.LinkUrl);
+			game.Do("click Title.OnExitCancel");
+			Assert.False(Shown(title.m_ExitPanel));
+			Assert.False(Host.QuitRequested);
+			game.Do("key Escape", "click Title.OnExitOk");
+			Assert.Contains("AppExit", TapjoyUnity.Tapjoy.Shown);
+			Assert.True(Host.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ABlockedAccountGetsTheBlockNoticeAndIsLoggedOutOnOk()
+	{
+		using (Game game = new Game())
+		{
+			MeldedorActivity.Account = "acc-blocked";
+			game.Server.Store.NewUser(game.Server.Settings, "acc-blocked").Blocked = true;
+			Title title = Game.Find<Title>();
+			game.Do("tap", "wait 1");
+			Assert.Contains("\"" + Game.TitleText(13) + "\"", game.Screen);
+			Assert.Contains("\"" + Game.TitleText(12) + "\"", game.Screen);
+			game.Do("click Title.OnExitOk", "wait 0.5");
+			Assert.False(Shown(title.m_ExitNoticePanel));
+			Assert.Equal("", PlayerPrefs.GetString("android.signin.session", ""));
+			Assert.True(title.touchScreen.gameObject.activeInHierarchy);
+			Assert.False(Host.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void AnOldVersionGetsTheVersionNotice()
+	{
+		using (Game game = new Game())
+		{
+			game.Server.Settings.MinVersion = 15;
+			game.Do("tap", "wait 1");
+			Assert.Contains("\"" + Game.TitleText(14) + "\"", game.Screen);
+			Assert.Contains("\"" + Game.TitleText(15) + "\"", game.Screen);
+			Assert.Empty(game.Server.Store.Users);
+		}
+	}
+
+	[Fact]
+	public void WithoutNetworkTheGameSaysSoAndSwallowsTheNextTap()
+	{
+		using (Game game = new Game())
+		{
+			Application.internetReachability = NetworkReachability.NotReachable;
+			game.Do("tap");
+			Assert.Contains("\"" + Game.TitleText(17) + "\"", game.Screen);
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			game.Do("click TitleMessagePanel.OnOk");
+			Input.SetTouch(new Vector2(640, 360), TouchPhase.Ended);
+			game.Do("wait 1");
+			Assert.Empty(game.Server.Store.Users);
+			game.Do("tap", "wait 1");
+			Assert.Single(game.Server.Store.Users);
+		}
+	}
+
+	[Fact]
+	public void ALoginTheServerRefusesReturnsToTheTitleAndForgetsAnUnknownGuest()
+	{
+		using (Game game = new Game())
+		{
+			PlayerPrefs.SetString("GuestNumber", "999");
+			game.Do("tap", "wait 1");
+			Assert.True(Game.Find<Title>().touchScreen.gameObject.activeInHierarchy);
+			Assert.False(PlayerPrefs.HasKey("GuestNumber"));
+			Assert.Equal("Title", Application.loadedLevelName);
+		}
+	}
 }
