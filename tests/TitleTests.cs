@@ -130,6 +130,23 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void WithAnAccountSetTheSignInIsThatAccountsPlayer()
+	{
+		using (Game game = new Game())
+		{
+			MeldedorActivity.Account = "acc-7";
+			GameServer.User user = game.Veteran("Acc");
+			user.ZepeId = "acc-7";
+			PlayerPrefs.DeleteKey("GuestNumber");
+			game.Login();
+			Assert.False(AndroidBridge.Instance.IsGuest);
+			Assert.Equal("acc-7", AndroidBridge.Instance.ZepeUID);
+			Assert.Equal(user.Id, GameData.userID);
+			Assert.Equal("-1", GameData.GuestNumber);
+		}
+	}
+
+	[Fact]
 	public void TheUserNameIsCheckedHereAndByTheServer()
 	{
 		using (Game game = new Game())
