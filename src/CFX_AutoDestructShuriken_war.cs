@@ -29,7 +29,6 @@ public class CFX_AutoDestructShuriken_war : MonoBehaviour
 				else 
 					GameObject.Destroy(gameObject);
 
-                GameObject.Destroy(gameObject);
                 break;
 			}
 		}

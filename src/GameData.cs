@@ -50,8 +50,12 @@ public class GameData : MonoBehaviour
 	public static SkillUpgradeData skillUpgradeData;
 	public static MapBlockData mapBlockData;
 	public static DialogEventData dialogEventData;
+	public static StageEnemyData stageEnemyData;
+	public static WayPointData wayPointData;
 	private OrgCharData m_orgCharData;
 	private StageBossData m_stageBossData;
+	private StageLevelData m_stageLevelData;
+	private StageMidBossData m_stageMidBossData;
 	private MissionData m_missionData;
 	private DaliyMissionData m_dailyMissionData = new DaliyMissionData();
 
@@ -76,8 +80,12 @@ public class GameData : MonoBehaviour
 		skillUpgradeData = new SkillUpgradeData(LoadText("SkillUpgradeData"));
 		mapBlockData = new MapBlockData(LoadText("MapBlockData"));
 		dialogEventData = new DialogEventData(LoadText("DialogEventData"));
+		stageEnemyData = new StageEnemyData(LoadText("StageEnemyData"));
+		wayPointData = new WayPointData(LoadText("WayPointData"));
 		m_orgCharData = new OrgCharData(LoadText("OrgCharData"));
 		m_stageBossData = new StageBossData(LoadText("StageBossData"));
+		m_stageLevelData = new StageLevelData(LoadText("StageLevelData"));
+		m_stageMidBossData = new StageMidBossData(LoadText("StageMidBossData"));
 		m_missionData = new MissionData(LoadText("MissionData"));
 	}
 
@@ -239,6 +247,16 @@ public class GameData : MonoBehaviour
 	public StageBossData.BossData getBossData(int stageLevel)
 	{
 		return m_stageBossData.getBossDataData(stageLevel);
+	}
+
+	public StageLevelData.LevelData getStageLevelData(int stageLevel)
+	{
+		return m_stageLevelData.getLevelData(stageLevel);
+	}
+
+	public StageMidBossData.MidBossData getMidBossDataAtDistance(int stageLevel, float distance)
+	{
+		return m_stageMidBossData.getMidBossDataAtDistance(stageLevel, distance);
 	}
 	#endregion
 

@@ -4,5 +4,5 @@
 public static class SceneManager {
 
 	// Starts a run from the lobby (LobbyGUIManager.OnButtonTapToPlay, TutorialManager.checkOpenLobby).
-	public static void OpenGame() { throw new System.NotImplementedException("issue 7"); }
+	public static void OpenGame() { GameManager.Instance.ChangeGameStage(GameManager.GameStage.Game); }
 }

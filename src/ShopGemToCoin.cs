@@ -58,6 +58,7 @@ public class ShopGemToCoin : MonoBehaviour {
 	}
 
 	public void OnOk(){
+		if(m_Oktype == 1) return;
 		LobbyGUIManager.Instance.EnableTouchBlockPanel(true);
 		GameWebManager.Instance.RequestExchangeGemToCoin(m_Gem, gameObject);
 	}

@@ -176,8 +176,8 @@ public sealed class Tarantula : Character
 			m_swordREffect.Deactivate();
 			m_swordLEffect.Deactivate();
 			EquipSwords ();
-			StopCoroutine(AactiveSkillGunShot());
-			StopCoroutine(AactiveSkillDoubleGunShot());
+			StopCoroutine("AactiveSkillGunShot");
+			StopCoroutine("AactiveSkillDoubleGunShot");
             m_moveAble = false;
             m_unbeatable = true;
 			m_doubleGunsFire = false;
@@ -205,8 +205,8 @@ public sealed class Tarantula : Character
 			m_swordREffect.Deactivate();
 			m_swordLEffect.Deactivate();
 			EquipSwords ();
-			StopCoroutine(AactiveSkillGunShot());
-			StopCoroutine(AactiveSkillDoubleGunShot());
+			StopCoroutine("AactiveSkillGunShot");
+			StopCoroutine("AactiveSkillDoubleGunShot");
 			m_moveAble = true;
 			m_unbeatable = false;
 			m_doubleGunsFire = false;
@@ -215,8 +215,8 @@ public sealed class Tarantula : Character
 			m_swordREffect.Deactivate();
 			m_swordLEffect.Deactivate();
 			EquipSwords ();
-			StopCoroutine(AactiveSkillGunShot());
-			StopCoroutine(AactiveSkillDoubleGunShot());
+			StopCoroutine("AactiveSkillGunShot");
+			StopCoroutine("AactiveSkillDoubleGunShot");
 			StartFever();
 			m_moveAble = true;
 			m_unbeatable = true;
@@ -228,8 +228,8 @@ public sealed class Tarantula : Character
 			m_swordREffect.Deactivate();
 			m_swordLEffect.Deactivate();
 			EquipSwords ();
-			StopCoroutine(AactiveSkillGunShot());
-			StopCoroutine(AactiveSkillDoubleGunShot());
+			StopCoroutine("AactiveSkillGunShot");
+			StopCoroutine("AactiveSkillDoubleGunShot");
 			if(m_characterState != CharacterState.PBSkillMove)
 			{
 				GameManager.Instance.AddPBSkillCount();
@@ -264,7 +264,7 @@ public sealed class Tarantula : Character
 				SetControl(false, false);
 				CameraFollow.Instance.ActiveSkillDealyTime = 1.0f;
 				EquipSwords ();
-				StopCoroutine(AactiveSkillGunShot());
+				StopCoroutine("AactiveSkillGunShot");
 				m_moveAble = false;
 				m_cameraWork = true;
 				m_doubleGunsFire = false;
@@ -275,7 +275,7 @@ public sealed class Tarantula : Character
 				CameraFollow.Instance.ActiveSkillDealyTime = 0.7f;
 				m_activeSkillPos = m_myTransform.position;
 				EquipSwords ();
-				StopCoroutine(AactiveSkillGunShot());
+				StopCoroutine("AactiveSkillGunShot");
 				m_moveAble = false;
 				m_cameraWork = true;
 				m_doubleGunsFire = false;
@@ -284,7 +284,7 @@ public sealed class Tarantula : Character
 			{
 				SetControl(true, false);
 				EquipGun();
-				StartCoroutine(AactiveSkillGunShot());
+				StartCoroutine("AactiveSkillGunShot");
 				m_moveAble = true;
 				m_cameraWork = false;
 				m_doubleGunsFire = false;
@@ -296,7 +296,7 @@ public sealed class Tarantula : Character
 				m_moveAble = false;
 				m_cameraWork = false;
 				m_doubleGunsFire = true;
-				StartCoroutine(AactiveSkillDoubleGunShot());
+				StartCoroutine("AactiveSkillDoubleGunShot");
 			}
 			m_myAnimator.SetInteger("active_skill_kind", m_activeSkillIndex);
 			m_myAnimator.SetTrigger("active_skill_start");
@@ -308,13 +308,13 @@ public sealed class Tarantula : Character
 			m_unbeatable = false;
 			m_doubleGunsFire = false;
 			EquipSwords();
-			StopCoroutine(AactiveSkillGunShot());
+			StopCoroutine("AactiveSkillGunShot");
 			break;
 
 		default:
 			EquipSwords();
-			StopCoroutine(AactiveSkillGunShot());
-			StopCoroutine(AactiveSkillDoubleGunShot());
+			StopCoroutine("AactiveSkillGunShot");
+			StopCoroutine("AactiveSkillDoubleGunShot");
 			break;
 		}
 		
@@ -649,11 +649,11 @@ public sealed class Tarantula : Character
 
 	private void OnActiveSkillSwordRandomEffects(int start)
 	{
-		StopCoroutine (AactiveSkillSowrdEffects ());
+		StopCoroutine ("AactiveSkillSowrdEffects");
 		if(start == 0)
 		{
 			m_randomSwordEffects = true;
-			StartCoroutine (AactiveSkillSowrdEffects ());
+			StartCoroutine ("AactiveSkillSowrdEffects");
 		}
 		else
 		{

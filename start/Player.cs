@@ -44,7 +44,7 @@ public static class Player
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class.Method [arg], type TEXT, wait SECONDS, show, quit");
+				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class[@object].Method [arg], type TEXT, wait SECONDS, show, quit");
 				return true;
 		}
 		Host.Run(0.2f);
@@ -75,14 +75,15 @@ public static class Player
 		Host.Frame();
 	}
 
-	/// <summary>Calls the method that a scene's button would call, on the active component of that class.</summary>
+	/// <summary>Calls the method that a scene's button would call, on the active component of that class (Class@object: on that object).</summary>
 	public static string Click(string target)
 	{
 		string[] parts = target.Split(new[] { ' ' }, 2);
 		int dot = parts[0].LastIndexOf('.');
 		if (dot < 0) return "click Class.Method [arg]";
-		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
-		MonoBehaviour c = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == type);
+		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1), at = null;
+		if (type.Contains('@')) { at = type.Substring(type.IndexOf('@') + 1); type = type.Substring(0, type.IndexOf('@')); }
+		MonoBehaviour c = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == type && (at == null || b.name == at));
 		if (c == null) return "no active " + type;
 		MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == method);
 		if (m == null) return type + " has no " + method;
@@ -102,7 +103,7 @@ public static class Player
 		return "typed into " + input.name;
 	}
 
-	/// <summary>What the screen shows: the active objects with the game's components, and their labels, inputs and
+	/// <summary>What the screen shows: the active objects with the game's components, and their labels, inputs, toggles that are on and
 	/// images (an image's alpha or fill when not whole).</summary>
 	public static string Show()
 	{
@@ -117,6 +118,7 @@ public static class Player
 				UIWidget image = (UIWidget)t.GetComponent<UITexture>() ?? t.GetComponent<UISprite>();
 				if (label != null && !string.IsNullOrEmpty(label.text)) what.Add("\"" + label.text + "\"");
 				if (input != null) what.Add("input \"" + input.value + "\"");
+				if (t.GetComponent<UIToggle>() != null && t.GetComponent<UIToggle>().value) what.Add("on");
 				if (image != null && image.alpha < 1) what.Add("alpha " + image.alpha.ToString("0.00", CultureInfo.InvariantCulture));
 				if (image is UISprite && ((UISprite)image).fillAmount < 1) what.Add("fill " + ((UISprite)image).fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
 				if (what.Count > 0) s.WriteLine(Path(t) + " " + string.Join(" ", what));

@@ -27,6 +27,11 @@ public sealed class Game : IDisposable
 		Debug.Lines.Clear();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		MeldedorActivity.Account = null;
+		MeldedorActivity.EventNotToday = false;
+		MeldedorActivity.Opened.Clear();
+		MeldedorActivity.WithFacebook = MeldedorActivity.PaidForTest = false;
+		TapjoyUnity.Tapjoy.Earned = 0;
+		TapjoyUnity.Tapjoy.VideoAvailable = UnityEngine.Advertisements.Advertisement.Ready = true;
 		if (!start) return;
 		Scenes.Register();
 		Application.LoadLevel("Title");

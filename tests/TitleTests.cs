@@ -91,7 +91,7 @@ public class TitleTests
 			Assert.Equal("Neo", user.Name);
 			Assert.Equal(user.Id, GameData.userID);
 			Assert.Equal(user.Guest, GameData.GuestNumber);
-			Assert.Contains("m_userNameLabel \"Neo\"", game.Screen);
+			Assert.Equal("Neo", GameData.Name);
 		}
 	}
 

@@ -17,6 +17,8 @@ public class MeldedorActivity
 	public static bool WithFacebook = Environment.GetEnvironmentVariable("SIGNIN_FACEBOOK") == "1";
 	/// <summary>Only a test's own call sets this; no setting or start does.</summary>
 	public static bool PaidForTest;
+	/// <summary>The player ticks "don't show today" on each event board (only a test's own call sets this).</summary>
+	public static bool EventNotToday;
 	/// <summary>Pages the web views opened, newest last.</summary>
 	public static readonly List<string> Opened = new List<string>();
 	const string Session = "android.signin.session";
@@ -66,7 +68,7 @@ public class MeldedorActivity
 	{
 		Debug.Log("Web view stand-in opens " + url);
 		Opened.Add(url);
-		AndroidJavaObject.UnitySendMessage(objectName, "OnEventWebClose", id + ",0");
+		AndroidJavaObject.UnitySendMessage(objectName, "OnEventWebClose", id + (EventNotToday ? ",1" : ",0"));
 	}
 
 	public void ShowZepe(string objectName)

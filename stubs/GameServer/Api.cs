@@ -124,6 +124,7 @@ namespace GameServer
             var u = r.User;
             string id = r.Dec("branodor");
             if (store.ByZepe(id) is User other && other != u) throw Fail(2, "that platform account belongs to another user");
+            if (u.ZepeId == null) Store.TryAdd(u, 0, s.LinkRewardCoin);   // a guest's first platform login: the lobby's reward badge
             u.ZepeId = id;
             return Ok(new JsonObject { ["coin"] = E(u.Coin) });
         }

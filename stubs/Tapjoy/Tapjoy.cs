@@ -1,9 +1,11 @@
 // Stand-in for the Tapjoy SDK (ads and offerwall). Nothing is shown: a placement, a video or the offerwall reports what it
 // would show and closes at the next frame. Connecting always succeeds; a video plays to its end unless the
 // TAPJOY_VIDEO setting is 0; the virtual-currency balance the offerwall and videos earn is kept here and grows by
-// the amount the TAPJOY_EARN setting gives (default 0: nothing was earned).
+// the amount the TAPJOY_EARN setting gives (default 0: nothing was earned). Callbacks to destroyed objects (those of a
+// program that ended, Host.Reset) are dropped.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace TapjoyUnity
@@ -34,16 +36,20 @@ namespace TapjoyUnity
 		{
 			Debug.Log("Tapjoy stand-in: would play the video of " + placement);
 			Shown.Add(placement);
-			if (OnVideoStart != null) OnVideoStart();
-			if (!VideoAvailable) { if (OnVideoError != null) OnVideoError("no video"); return; }
+			foreach (Action h in Live(OnVideoStart)) h();
+			if (!VideoAvailable) { foreach (Action<string> h in Live(OnVideoError)) h("no video"); return; }
 			balance += Earned;
-			if (OnVideoComplete != null) OnVideoComplete();
+			foreach (Action h in Live(OnVideoComplete)) h();
 		}
-		public static void GetCurrencyBalance() { if (OnGetCurrencyBalanceResponse != null) OnGetCurrencyBalanceResponse("ruby", balance); }
+		public static void GetCurrencyBalance() { foreach (Action<string, int> h in Live(OnGetCurrencyBalanceResponse)) h("ruby", balance); }
 		public static void SpendCurrency(int amount)
 		{
 			balance -= Math.Min(amount, balance);
-			if (OnSpendCurrencyResponse != null) OnSpendCurrencyResponse("ruby", balance);
+			foreach (Action<string, int> h in Live(OnSpendCurrencyResponse)) h("ruby", balance);
+		}
+		static IEnumerable<T> Live<T>(T d) where T : Delegate
+		{
+			return d == null ? Enumerable.Empty<T>() : d.GetInvocationList().Cast<T>().Where(h => !(h.Target is UnityEngine.Object o) || o != null).ToList();
 		}
 	}
 

@@ -116,6 +116,7 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
 	}
 	public class Light : Behaviour { public float intensity = 1; public Color color = Color.white; }
+	public static class RenderSettings { public static bool fog; }
 	public class AudioListener : Behaviour { public static float volume = 1; }
 
 	public class AudioClip : Object { public float length; }
@@ -229,6 +230,8 @@ namespace UnityEngine
 		public void CrossFade(string state, float t, int layer) { Play(state); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return current; }
 		public void Rebind() { parameters.Clear(); }
+		// an Animator whose object goes inactive starts again from its defaults, its clips' events dropped (as in Unity)
+		internal void Reset() { parameters.Clear(); pending.Clear(); current = new AnimatorStateInfo(); }
 		readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		string Name(int id) { string n; return names.TryGetValue(id, out n) ? n : id.ToString(); }
 	}

@@ -166,6 +166,7 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.SelfAndDescendants().ToList())
 			{
 				if (t != go.transform && !t.gameObject.activeSelf) continue;
+				if (!nowActive) foreach (Animator a in t.gameObject.components.OfType<Animator>()) a.Reset();
 				foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour>().ToList())
 				{
 					if (nowActive)

@@ -42,9 +42,11 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) c.Stop(); }
 
+		readonly Dictionary<string, float> repeats = new Dictionary<string, float>();
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
-		public void CancelInvoke() { invokes.Clear(); }
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { repeats[methodName] = repeatRate; Invoke(methodName, time); }
+		public void CancelInvoke() { invokes.Clear(); repeats.Clear(); }
+		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); repeats.Remove(methodName); }
 		public bool IsInvoking(string methodName) { return invokes.Any(i => i.Key == methodName); }
 		internal void RunInvokes()
 		{
@@ -52,6 +54,8 @@ namespace UnityEngine
 			{
 				invokes.Remove(i);
 				Messages.Call(this, i.Key, null);
+				float rate;
+				if (repeats.TryGetValue(i.Key, out rate)) invokes.Add(new KeyValuePair<string, float>(i.Key, i.Value + rate));
 			}
 		}
 	}

@@ -78,11 +78,17 @@ namespace UnityEngine
 	}
 
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	[Flags] public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
+	}
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true, detectCollisions = true;
 		public float mass = 1, drag, angularDrag;
+		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void MovePosition(Vector3 p) { transform.position = p; }
@@ -99,7 +105,10 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+		// one contact, at the middle of the other collider
+		public ContactPoint[] contacts { get { return new[] { new ContactPoint { point = collider.bounds.center } }; } }
 	}
+	public struct ContactPoint { public Vector3 point; }
 
 	public struct Ray
 	{
