@@ -74,12 +74,19 @@ public abstract class Character : MonoBehaviour
 		m_myTransform = transform;
 		m_myAnimator = GetComponent<Animator>();
 		m_data = GameData.GetCharacterData(GameData.characterNumber);
+		SetStats();
+		m_hp = m_maxHp;
+		m_goalPosForMoving = m_myTransform.position;
+	}
+
+	// HP and attack by the level: OrgCharData's base and adds a level, and the character's own adds.
+	void SetStats()
+	{
 		OrgCharData.Row row = GameData.Instance.getOrgCharData(GameData.characterNumber);
-		m_maxHp = m_hp = row.hp_base + (m_data.level - 1) * row.hp_add + m_data.hp_add;
+		m_maxHp = row.hp_base + (m_data.level - 1) * row.hp_add + m_data.hp_add;
 		m_attackNormal = row.att_base + (m_data.level - 1) * row.att_add + m_data.att_add;
 		m_attackFever = m_attackNormal * 2f;
 		m_attackPBSkill = m_attackNormal * (20 + m_data.pb) / 10f;
-		m_goalPosForMoving = m_myTransform.position;
 	}
 
 	protected void Start()
@@ -308,8 +315,48 @@ public abstract class Character : MonoBehaviour
 		GUIManager.SetCrazyBar(0f);
 	}
 
+	// A revival from the continue prompt (Death to Normal refills the HP).
+	public void Revive()
+	{
+		ChangeState(CharacterState.Normal);
+	}
+
+	// A kill's exp, times the EXP event's multiplier while it lasts; RankData's exp of the next level levels up, through the
+	// character's own LevelUp (sent as a message, it reaches the subclass's, which comes back here first).
+	public void AddExp(int exp)
+	{
+		if (GameData.m_EventExpLeftTime > Time.time)
+		{
+			exp = (int)(exp * GameData.m_EventExpMultipleValue);
+		}
+		m_data = GameData.GetCharacterData(GameData.characterNumber);
+		m_data.exp += exp;
+		GameData.SetCharacterData(GameData.characterNumber, m_data);
+		while (NextRank().isLoaded && m_data.exp >= NextRank().exp)
+		{
+			SendMessage("LevelUp", m_data.exp);
+		}
+		GUIManager.SetExpBar();
+	}
+
+	RankData.Row NextRank()
+	{
+		return GameData.rankData.Find(row => row.level == m_data.level + 1);
+	}
+
+	// beforeExp: the exp gathered, of which the new level takes its RankData exp. HP and attack grow, the server gives skill points.
 	protected void LevelUp(int beforeExp)
 	{
-		throw new System.NotImplementedException("issue 9");
+		int hp = m_maxHp;
+		float attack = m_attackNormal;
+		m_data.exp = beforeExp - NextRank().exp;
+		m_data.level++;
+		GameData.SetCharacterData(GameData.characterNumber, m_data);
+		SetStats();
+		m_hp += m_maxHp - hp;
+		GUIManager.SetHPBar();
+		GUIManager.ShowLevelUp(m_maxHp - hp, (int)(m_attackNormal - attack));
+		GameWebManager.Instance.RequestCharacterLevelUp(GameData.characterNumber, m_data.level, m_data.exp);
+		GameData.Instance.AddMissionComplete(MissionType.Level, 1);
 	}
 }

@@ -44,6 +44,12 @@ public class GUIManager : MonoBehaviour
 	DealyDisappearUI m_bossWarnning;
 	[SerializeField]
 	SpawnPool m_damageNumberPool;
+	[SerializeField]
+	GameContinuePopup m_continuePopup;
+	[SerializeField]
+	LevelUpUI m_levelUp;
+	[SerializeField]
+	TutorialRewardDialog m_tutorialReward;
 
 	static GUIManager instance;
 
@@ -176,18 +182,29 @@ public class GUIManager : MonoBehaviour
 		m_messagePopup.ShowNetworkMessage(TextManager.Instance.Find(t => t.id == 116).text, 0);
 	}
 
+	// Keep-alive refusals (GameWebManager.ResponeKeepLive): the popup's OK goes back to the title.
 	public void ShowBlockUser()
 	{
-		throw new System.NotImplementedException("issue 9");
+		m_messagePopup.ShowNetworkMessage(TextManager.Instance.Find(t => t.id == 118).text, 0);
 	}
 
 	public void ShowLoginInvailid()
 	{
-		throw new System.NotImplementedException("issue 9");
+		m_messagePopup.ShowNetworkMessage(TextManager.Instance.Find(t => t.id == 115).text, 0);
 	}
 
 	public void ShowTutorialReward(int ruby)
 	{
-		throw new System.NotImplementedException("issue 6");
+		m_tutorialReward.ShowUI(ruby);
+	}
+
+	public void ShowContinue(int count)
+	{
+		m_continuePopup.ShowContinue(count);
+	}
+
+	public static void ShowLevelUp(int hpUp, int attUp)
+	{
+		instance.m_levelUp.ShowLevelUp(hpUp, attUp);
 	}
 }

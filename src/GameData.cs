@@ -291,9 +291,17 @@ public class GameData : MonoBehaviour
 		m_missionData.CompleteOnGoingMission(id);
 	}
 
+	// Play moves the on-going missions, and today's daily mission for the kills it counts.
 	public void AddMissionComplete(MissionType type, int add)
 	{
 		m_missionData.AddMissionComplete(type, add);
+		if (type == MissionType.MonsterKill) {
+			m_dailyMissionData.AddMissionValue(DaliyMissionType.MonsterKill, add);
+		} else if (type == MissionType.MidBossKill) {
+			m_dailyMissionData.AddMissionValue(DaliyMissionType.MidBossKill, add);
+		} else if (type == MissionType.BossKill) {
+			m_dailyMissionData.AddMissionValue(DaliyMissionType.BossKill, add);
+		}
 	}
 
 	public void SaveServerWithMonsterKill()

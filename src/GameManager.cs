@@ -71,6 +71,12 @@ public class GameManager : MonoBehaviour
 		gameStage = stage;
 		if (stage == GameStage.Game && before == GameStage.Lobby) {
 			StartGame();
+		} else if (stage == GameStage.Continue) {
+			AskContinue();
+		} else if (stage == GameStage.Auto) {
+			Invoke("ClearStage", CLEAR_TIME);
+		} else if (stage == GameStage.Lobby && before != GameStage.Lobby) {
+			EndGame();
 		}
 	}
 
@@ -79,6 +85,8 @@ public class GameManager : MonoBehaviour
 	{
 		m_score = m_gold = m_pbSkillCount = m_kill = MidBossCount = 0;
 		m_boss = m_bossWarnning = m_bossWarnningShown = false;
+		m_continueCount = 0;
+		m_startTime = Time.time;
 		foreach (SpawnPool pool in new SpawnPool[] { m_enemyPool, m_itemPool, m_bulletPool, m_characterBulletPool, m_etcPool }) {
 			pool.DespawnAll();
 		}
@@ -116,6 +124,7 @@ public class GameManager : MonoBehaviour
 	public void AddKill(bool mission)
 	{
 		m_kill++;
+		m_Character.AddExp(KILL_EXP);
 		if (mission) {
 			GameData.Instance.AddMissionComplete(MissionType.MonsterKill, 1);
 		}
@@ -123,6 +132,76 @@ public class GameManager : MonoBehaviour
 
 	int m_kill;
 	public int Kill { get { return m_kill; } }
+
+	// The run's end (issue 9): the continue prompt, the game over, the stage clear after the victory, back to the lobby.
+	const int KILL_EXP = 10;
+	const float CLEAR_TIME = 3f;		// the victory run gathers the coins first
+	int m_continueCount;
+	float m_startTime;
+
+	// A death: the run's coins and exp so far are saved, the map stops and the prompt asks for the next continue's rubies.
+	void AskContinue()
+	{
+		MapManager.Speed = 0f;
+		CharacterData data = GameData.GetCharacterData(GameData.characterNumber);
+		GameWebManager.Instance.RequestGameDataUpdate(GameData.characterNumber, data.level, data.exp, GameData.Coin + m_gold);
+		m_gui.ShowContinue(m_continueCount + 1);
+	}
+
+	// The continue is paid: the character revives where it fell, the shots at it go, and the Revival mission counts.
+	public void ContinueGame()
+	{
+		m_continueCount++;
+		m_bulletPool.DespawnAll();
+		ChangeGameStage(GameStage.Game);
+		MapManager.SetOriginSpeed();
+		m_Character.Revive();
+		GameData.Instance.AddMissionComplete(MissionType.Revival, 1);
+	}
+
+	public void GameOver()
+	{
+		EndRun(false);
+	}
+
+	void ClearStage()
+	{
+		EndRun(true);
+	}
+
+	// The run's coins, best score and kill are kept and sent with the level and exp (the cleared stage raises the stage).
+	void EndRun(bool clear)
+	{
+		int playtime = (int)(Time.time - m_startTime);
+		GameData.Coin += m_gold;
+		GameData.bestScore = Mathf.Max(GameData.bestScore, m_score);
+		GameData.bestKill = Mathf.Max(GameData.bestKill, m_kill);
+		GameData.Instance.SaveServerWithMonsterKill();
+		if (clear) {
+			GameWebManager.Instance.RequestClearStage(playtime);
+			GameData.stageLevel++;
+		} else {
+			GameWebManager.Instance.RequestGameOver(playtime);
+		}
+		ChangeGameStage(GameStage.Lobby);
+	}
+
+	// Back to the lobby: the run's objects go and the lobby shows the new state.
+	void EndGame()
+	{
+		CancelInvoke();
+		foreach (SpawnPool pool in new SpawnPool[] { m_enemyPool, m_itemPool, m_bulletPool, m_characterBulletPool, m_etcPool, MapManager.Instance.Pool }) {
+			pool.DespawnAll();
+		}
+		MapManager.SetOriginSpeed();
+		Destroy(m_Character.gameObject);
+		m_Character = null;
+		m_Boss = null;
+		m_gui.gameObject.SetActive(false);
+		LobbyGUIManager.Instance.gameObject.SetActive(true);
+		LobbyGUIManager.Init();
+		InitLobby();
+	}
 
 	public void AddPBSkillCount()
 	{
@@ -171,9 +250,15 @@ public class GameManager : MonoBehaviour
 		boss.SendMessage("initBoss");
 	}
 
-	// The boss is beaten: its bar goes, the character shows its victory and the run goes on by itself (Auto).
+	// The boss is beaten: its minions go, its bar goes, the character shows its victory and the run goes on by itself (Auto).
 	public void ShowVictoryAni()
 	{
+		for (int i = m_enemyPool.Count - 1; i >= 0; i--) {
+			EnemyBase enemy = m_enemyPool[i].GetComponent<EnemyBase>();
+			if (enemy != null) {
+				enemy.Disappear();
+			}
+		}
 		GUIManager.SetBossHP(0, 0, false);
 		m_Character.GetComponent<Animator>().SetBool("victory", true);
 		ChangeGameStage(GameStage.Auto);

@@ -7,7 +7,7 @@ using UnityEngine;
 /// own number (NextTutorialWithEvent). The steps are cut in three parts, one for each server tutorial step
 /// (GameData.tutorialStep, sent with GameWebManager.RequestFinishTutorial when a part is done):
 ///   step 0 (first run):  0 use the PB skill (Tarantula.OnPBSkillEndAttackEnd), 1..5 texts
-///   step 1 (second run): 6 use the active skill (Tarantula.OnActiveSkillEnd), 7..9 texts
+///   step 1 (second run): 6 use the active skill (Tarantula.OnActiveSkillEnd; skill 1 is lent for it), 7..9 texts
 ///   step 2 (lobby):      10 open the upgrade screen (LobbyGUIManager.OnUpgrade3), 11 open skill 1 (SkillItem),
 ///                        12 upgrade it (SkillPopup), 13 equip it (SkillPopup), 14 text; then tap to play comes back
 /// A player whose tutorialStep is past the last part (3 or more) is not in the tutorial.
@@ -120,12 +120,26 @@ public class TutorialManager : MonoBehaviour {
 		}
 		if(part == 0) {
 			SceneManager.OpenGame();
+		} else if(part == 1) {
+			LendSkill(true);
 		} else if(part == LOBBY_PART) {
+			LendSkill(false);
 			if(IsTutorial && PartOf(currentStep) == LOBBY_PART) {
 				ShowStep();
 			} else {
 				StartPart(LOBBY_PART);
 			}
+		}
+	}
+
+	// The second run's step uses the active skill, which the lobby part learns after it: until then skill 1 is lent,
+	// unlearned (level 0), and the lobby part takes it back before it learns and equips it.
+	private void LendSkill(bool lend) {
+		CharacterData data = GameData.GetCharacterData(GameData.characterNumber);
+		if(lend ? data.skill == 0 : data.skill == 1 && data.skillLevel1 == 0) {
+			data.skill = lend ? 1 : 0;
+			GameData.SetCharacterData(GameData.characterNumber, data);
+			LobbyGUIManager.SetSkillItems();
 		}
 	}
 

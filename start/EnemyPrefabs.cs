@@ -75,7 +75,7 @@ public static partial class Scenes
 			"m_explosionSound", "effect_explosion_large_01");
 
 		Set(RunPrefab<DeathEffect>("fx_mon_dead"), "m_itemNames", new[] { "Gold1" });
-		RunPrefab<HitEffect>("fx_hit").gameObject.AddComponent<ParticleSystem>();
+		RunPrefab<HitEffect>("fx_hit").gameObject.AddComponent<ParticleSystem>().Play();		// plays on awake
 		foreach (string fx in new[] { "fx_smoke", "fx_bomb_smoke", "fx_boss_entrance", "crack" })
 			RunPrefab<CFX_AutoDestructShuriken_war>(fx).OnlyDeactivate = true;
 	}

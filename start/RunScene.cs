@@ -22,7 +22,18 @@ public static partial class Scenes
 			EventMultipleGame multiple = (EventMultipleGame)Field(gui, kind == 1 ? "m_eventExp" : "m_eventCoin").GetValue(gui);
 			Field(multiple, "m_EventKind").SetValue(multiple, kind);
 		}
-		foreach (string panel in new[] { "m_messagePopup", "m_noticePanel", "m_bossWarnning" })
+		// the continue prompt, the level-up, the tutorial's reward; the NPC dialog of the tutorial and the dialog events
+		Object(gui, "m_tutorialReward").AddComponent<UISprite>();
+		((TutorialRewardDialog)Field(gui, "m_tutorialReward").GetValue(gui)).m_DealyTime = 2f;
+		NPCDialog dialog = Inspector.AddComponent<NPCDialog>(new GameObject("gameDialog"));
+		dialog.transform.SetParent(gui.transform, false);
+		TutorialManager tutorial = UnityEngine.Object.FindObjectOfType<TutorialManager>();
+		UnityEngine.Object.DestroyImmediate(Object(tutorial, "gameDialog"));
+		Field(tutorial, "gameDialog").SetValue(tutorial, dialog);
+		DialogEventManager events = UnityEngine.Object.FindObjectOfType<DialogEventManager>();
+		UnityEngine.Object.DestroyImmediate(events.m_dialog.gameObject);
+		events.m_dialog = dialog;
+		foreach (string panel in new[] { "m_messagePopup", "m_noticePanel", "m_bossWarnning", "m_continuePopup", "m_levelUp", "m_tutorialReward" })
 			Object(gui, panel).SetActive(false);
 		gui.gameObject.SetActive(false);
 

@@ -8,12 +8,12 @@ using Xunit;
 public class RunTests
 {
 	// A veteran whose Tarantula is at level 3 with 20 HP and 7 attack added and the given active skill, in a run from the lobby.
-	static Game Run(int skill = 1)
+	static Game Run(int skill = 1, int hpAdd = 20)
 	{
 		Game game = new Game();
 		GameServer.Character c = game.Veteran().Characters[0];
 		c.Level = 3;
-		c.HpAdd = 20;
+		c.HpAdd = hpAdd;
 		c.AttAdd = 7;
 		c.Skill = skill;
 		c.SkillLevel1 = c.SkillLevel2 = c.SkillLevel3 = c.SkillLevel4 = 1;
@@ -53,7 +53,8 @@ public class RunTests
 	[Fact]
 	public void TheFloorScrollsThroughTheStagesThemesUpToTheBossWarning()
 	{
-		using (Game game = Run())
+		// strong enough not to fall to the enemies on the way (a death stops the map)
+		using (Game game = Run(hpAdd: 20000))
 		{
 			game.Do("drag 0.5 0.3 0.5 0.9", "wait 16");
 			// stage 1 turns from Cago to Town at 40: a connect block comes between

@@ -150,7 +150,8 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 		public bool enableEmission = true;
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { isPlaying = true; if (withChildren) foreach (ParticleSystem p in Children()) p.isPlaying = true; }
+		float played = float.NaN;		// when it was played on an active object (a prefab's play stands for play-on-awake: no end)
+		public void Play(bool withChildren) { isPlaying = true; played = gameObject.activeInHierarchy ? Time.time : float.NaN; if (withChildren) foreach (ParticleSystem p in Children()) p.Play(false); }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { isPlaying = false; if (withChildren) foreach (ParticleSystem p in Children()) p.isPlaying = false; }
 		public void Pause() { isPlaying = false; }
@@ -158,8 +159,9 @@ namespace UnityEngine
 		public void Clear(bool withChildren) { }
 		public void Simulate(float t) { }
 		public void Emit(int count) { }
-		public bool IsAlive() { return isPlaying; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
+		// a system that does not loop lives its duration and its particles' lifetime
+		public bool IsAlive() { return isPlaying && (loop || float.IsNaN(played) || Time.time - played < duration + startLifetime); }
+		public bool IsAlive(bool withChildren) { return IsAlive(); }
 		IEnumerable<ParticleSystem> Children() { return GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this); }
 	}
 

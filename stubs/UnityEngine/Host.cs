@@ -286,7 +286,7 @@ namespace UnityEngine
 					else if (v is Array)
 					{
 						Array a = (Array)((Array)v).Clone();
-						for (int i = 0; i < a.Length; i++) { object e = a.GetValue(i); if (e != null && map.TryGetValue(e, out m)) a.SetValue(m, i); }
+						for (int i = 0; i < a.Length && a.Rank == 1; i++) { object e = a.GetValue(i); if (e != null && map.TryGetValue(e, out m)) a.SetValue(m, i); }
 						v = a;
 					}
 					f.SetValue(to, v);

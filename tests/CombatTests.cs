@@ -1,0 +1,188 @@
+// Enemies, the mid-boss and the boss (issue 8): the stage's waves, hitting and being hit, the mid-boss, the boss fight.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+	// A veteran's run from the lobby, with the given HP and attack added to the Tarantula; the dice start the same each time.
+	static Game Run(int hpAdd = 0, int attAdd = 0)
+	{
+		UnityEngine.Random.seed = 8;
+		Game game = new Game();
+		GameServer.Character c = game.Veteran().Characters[0];
+		c.HpAdd = hpAdd;
+		c.AttAdd = attAdd;
+		game.Login();
+		return game.Do("click LobbyGUIManager.OnButtonTapToPlay", "wait 0.5");
+	}
+
+	static Character Hero { get { return GameManager.m_Character; } }
+	static IEnumerable<Transform> Pool(PathologicalGames.SpawnPool pool) { return Enumerable.Range(0, pool.Count).Select(i => pool[i]); }
+	static IEnumerable<EnemyBase> Enemies { get { return Pool(GameManager.Instance.EnemyPool).Select(t => t.GetComponent<EnemyBase>()).Where(e => e != null); } }
+	static object Get(object o, string field)
+	{
+		for (Type t = o.GetType(); ; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null) return f.GetValue(o);
+		}
+	}
+	static int Mission(MissionType type) { return GameData.Instance.GetOnGoingMission().Cast<MissionData.OnGoingMission>().First(m => m.type == type).value; }
+
+	// Waits (a second at a time, at most the given seconds) until the condition holds.
+	static void Until(Game game, Func<bool> done, int seconds, Action each = null)
+	{
+		for (int i = 0; i < seconds && !done(); i++)
+		{
+			game.Do("wait 1");
+			if (each != null) each();
+		}
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void TheStagesWavesComeOutAppearFightAndLeave()
+	{
+		using (Game game = Run(5000))
+		{
+			HashSet<string> seen = new HashSet<string>();
+			bool hiddenWhileWaiting = true;
+			game.Do("drag 0.5 0.3 0.5 0.9");
+			Until(game, () => MapManager.Instance.Distance > 56f, 40, () =>
+			{
+				seen.UnionWith(Pool(GameManager.Instance.EnemyPool).Concat(Pool(GameManager.Instance.BulletPool)).Concat(Pool(GameManager.Instance.EtcPool)).Select(t => t.name));
+				hiddenWhileWaiting &= Enemies.Where(e => (EnemyState)Get(e, "m_state") == EnemyState.AppearWait).All(e => !((GameObject)Get(e, "m_rendererObject")).activeSelf);
+			});
+			foreach (string kind in new[] { "SoldierShortRange", "SoldierShooter", "SoldierBoom", "Launcher", "Grenadier", "Hound", "HoundOld", "Soldier" })
+				Assert.Contains(kind, seen);
+			// rifle bullets, rockets, grenades, the bomber's blast; some came from smoke
+			foreach (string shot in new[] { "enemy_bullet", "rocket", "grenade", "fx_bomb_smoke", "fx_smoke" })
+				Assert.Contains(shot, seen);
+			Assert.True(hiddenWhileWaiting);
+			Assert.DoesNotContain(Enemies, e => e.transform.position.z < -1f);
+		}
+	}
+
+	[Fact]
+	public void HitsKnockEnemiesDownAndKillsScoreDropAndCountTheMission()
+	{
+		using (Game game = Run())
+		{
+			string screen = "";
+			HashSet<string> seen = new HashSet<string>();
+			Until(game, () => GameManager.Instance.Kill == 2, 15, () =>
+			{
+				screen += game.Screen;
+				seen.UnionWith(Enemies.Select(e => Get(e, "m_state").ToString()));
+				seen.UnionWith(Pool(GameManager.Instance.EtcPool).Concat(Pool(GameManager.Instance.ItemPool)).Select(t => t.name));
+			});
+			// the first two soldiers came at the character, its sword's animation events knocked them down and killed them
+			Assert.Contains("(DamageNumber) \"100\"", screen);
+			Assert.Superset(new HashSet<string> { "Rush", "Down", "Death", "fx_hit", "fx_mon_dead" }, seen);
+			// what they dropped came out of the ItemPool
+			Assert.True(GameManager.Instance.ItemPool.transform.childCount > 0);
+			Assert.Equal(2 * 100, GameManager.Instance.Score);
+			Assert.Equal(2, Mission(MissionType.MonsterKill));
+			game.Do("wait 1");
+			Assert.Contains("m_scoreLabel (GameScoreLabel) \"200\"", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void EnemyShotsHurtTheCharacterUnlessShieldedAndHp0IsDeathAndContinue()
+	{
+		using (Game game = Run())
+		{
+			int hp = Hero.HP;
+			Until(game, () => Hero.HP < hp, 30);
+			GameManager.Instance.ItemPool.Spawn("Shield", Hero.transform.position, Quaternion.identity);
+			game.Do("wait 1");
+			hp = Hero.HP;
+			game.Do("wait 5");
+			Assert.Equal(hp, Hero.HP);
+			Until(game, () => Hero.CharState == CharacterState.Death, 200);
+			Assert.Equal(0, Hero.HP);
+			Assert.Equal(GameManager.GameStage.Continue, GameManager.Instance.gameStage);
+		}
+	}
+
+	[Fact]
+	public void TheMidBossComesAtItsDistanceFightsAndDiesIntoTheMission()
+	{
+		using (Game game = Run(20000, 200))
+		{
+			game.Do("drag 0.5 0.3 0.5 0.9");
+			Until(game, () => GameManager.Instance.MidBossCount == 1, 40);
+			Shooter shooter = Enemies.OfType<Shooter>().Single();
+			Assert.InRange(MapManager.Instance.Distance, 60f, 63f);
+			HashSet<string> seen = new HashSet<string>();
+			int hp = Hero.HP;
+			Until(game, () => GameManager.Instance.MidBossCount == 0, 100, () =>
+			{
+				seen.Add(Get(shooter, "m_state") + " " + Get(shooter, "m_attackKind"));
+				seen.UnionWith(Pool(GameManager.Instance.BulletPool).Select(t => t.name));
+			});
+			// it came to its place and ran its fire, bomb-soldier and dash attacks
+			Assert.Superset(new HashSet<string> { "Idle Fire", "Attack Fire", "Attack Boom", "boom_soldier", "Attack Dash" }, seen);
+			Assert.True(Hero.HP < hp);
+			Assert.False(shooter.gameObject.activeSelf);
+			Assert.Equal(1, Mission(MissionType.MidBossKill));
+		}
+	}
+
+	[Fact]
+	public void AStagesMidBossComesOnceARunAndAgainInTheNext()
+	{
+		using (Game game = Run())
+		{
+			StageMidBossData.MidBossData midBoss = GameData.Instance.getMidBossDataAtDistance(1, 61f);
+			Assert.Null(GameData.Instance.getMidBossDataAtDistance(1, 59f));
+			midBoss.m_appeared = true;
+			Assert.True(GameData.Instance.getMidBossDataAtDistance(1, 70f).m_appeared);
+			// the next run's distance starts from 0
+			GameData.Instance.getMidBossDataAtDistance(1, 0f);
+			Assert.False(GameData.Instance.getMidBossDataAtDistance(1, 61f).m_appeared);
+			Assert.Equal(2, GameData.Instance.getMidBossDataAtDistance(1, 200f).m_Level);
+		}
+	}
+
+	[Fact]
+	public void AfterTheWarningTheBossFightsSummonsAndItsDeathIsTheVictory()
+	{
+		using (Game game = Run(20000, 400))
+		{
+			game.Do("drag 0.5 0.3 0.5 0.9");
+			Until(game, () => MapManager.Instance.Distance > 297f, 200);
+			Assert.NotEmpty(Enemies);
+			while (!GameManager.Instance.BossWarnning) game.Do("wait 0.1");
+			// the field's enemies blew up and went
+			Assert.Empty(Pool(GameManager.Instance.EnemyPool));
+			Assert.Contains("fx_mon_dead", Pool(GameManager.Instance.EtcPool).Select(t => t.name));
+			Until(game, () => GameManager.Instance.Boss, 5);
+			Assert.Equal("bossground_sky", Pool(MapManager.Instance.Pool).Single().name);
+			IronSteel boss = (IronSteel)GameManager.m_Boss;
+			UISprite bar = GameObject.Find("m_bossHPBar").GetComponent<UISprite>();
+			Assert.Equal(1f, bar.fillAmount);
+			HashSet<string> seen = new HashSet<string>();
+			Until(game, () => boss.IsDeath(), 60, () =>
+			{
+				seen.Add(Get(boss, "m_state").ToString());
+				seen.UnionWith(Pool(GameManager.Instance.EnemyPool).Concat(Pool(GameManager.Instance.BulletPool)).Concat(Pool(GameManager.Instance.EtcPool)).Select(t => t.name));
+			});
+			// it came in, attacked, summoned its soldiers and took the character's hits
+			Assert.Superset(new HashSet<string> { "Init", "ComeOn", "SoldierBoss", "fx_hit" }, seen);
+			Assert.Contains(seen, st => new[] { "GunAttack", "MissileAttack", "GroundAttack", "Dash", "AttackClose" }.Contains(st));
+			Assert.Equal(0f, bar.fillAmount);
+			game.Do("wait 2");
+			Assert.False(bar.gameObject.activeSelf);
+			Assert.Equal(GameManager.GameStage.Auto, GameManager.Instance.gameStage);
+			Assert.True(Hero.GetComponent<Animator>().GetBool("victory"));
+			Assert.Equal(1, Mission(MissionType.BossKill));
+			Assert.Empty(Pool(GameManager.Instance.EnemyPool));
+		}
+	}
+}
