@@ -25,6 +25,12 @@ public class CameraFollow : MonoBehaviour
 		get { return instance; }
 	}
 
+	// The camera's place: what the map carries behind it is gone.
+	public static Transform Zero
+	{
+		get { return instance.transform; }
+	}
+
 	public static Camera Camera
 	{
 		get { return instance.m_camera; }

@@ -14,7 +14,7 @@ public class TextPixelPerfect : MonoBehaviour {
 
     private void Awake() {
         text = GetComponent<Text>();
-        rect = text.rectTransform();
+        rect = text.rectTransform;
     }
 
     private void LateUpdate() {

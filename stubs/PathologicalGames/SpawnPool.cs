@@ -16,6 +16,13 @@ namespace PathologicalGames
 		public int Count { get { return spawned.Count; } }
 		public Transform this[int index] { get { return spawned[index]; } }
 
+		public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot, Transform parent)
+		{
+			Transform inst = Spawn(prefabName, pos, rot);
+			if (inst != null) inst.SetParent(parent);
+			return inst;
+		}
+
 		public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot)
 		{
 			Transform inst = despawned.FirstOrDefault(t => t != null && t.name == prefabName);

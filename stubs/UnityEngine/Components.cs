@@ -67,6 +67,7 @@ namespace UnityEngine
 		public void SetFloat(string n, float f) { props[n] = f; }
 		public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) ? (float)v : 0; }
 		public void SetTextureOffset(string n, Vector2 o) { mainTextureOffset = o; }
+		public void SetTextureScale(string n, Vector2 s) { mainTextureScale = s; }
 		public bool HasProperty(string n) { return true; }
 	}
 
