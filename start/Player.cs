@@ -94,10 +94,10 @@ public static class Player
 		return "clicked " + parts[0];
 	}
 
-	/// <summary>Types into the focused input: the selected one, else the only active one.</summary>
+	/// <summary>Types into the focused input: the active one.</summary>
 	public static string Type(string text)
 	{
-		UIInput input = UIInput.selection ?? UnityEngine.Object.FindObjectsOfType<UIInput>().FirstOrDefault();
+		UIInput input = UnityEngine.Object.FindObjectsOfType<UIInput>().FirstOrDefault();
 		if (input == null) return "no input to type into";
 		input.value = text;
 		return "typed into " + input.name;

@@ -11,7 +11,6 @@ public abstract class UITweener : MonoBehaviour
 	float mFactor, mAmount = 1f, mStartTime;
 	bool mStarted;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 	float AmountPerDelta { get { return Mathf.Sign(mAmount) * (duration > 0 ? 1f / duration : 1000f); } }
 
 	void Update()
@@ -43,13 +42,6 @@ public abstract class UITweener : MonoBehaviour
 		Update();
 	}
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mAmount < 0 ? 1f : 0f;
-		OnUpdate(mFactor);
-	}
 
 	protected abstract void OnUpdate(float factor);
 }
@@ -58,7 +50,7 @@ public class TweenAlpha : UITweener
 {
 	public float from = 1f, to = 1f;
 
-	// The alpha goes onto the widget or panel of this object.
+	// The alpha goes onto the widget of this object.
 	public float value
 	{
 		get { UIRect r = GetComponent<UIRect>(); return r != null ? r.alpha : 1f; }

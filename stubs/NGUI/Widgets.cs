@@ -1,4 +1,4 @@
-// Stand-in for NGUI's widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, UIPanel), written from the game's callers:
+// Stand-in for NGUI's widgets (UIRect, UIWidget, UILabel, UISprite, UITexture), written from the game's callers:
 // headless, they keep what the game sets (text, sprite name, fill, texture, colour with its alpha) and draw nothing.
 using UnityEngine;
 
@@ -33,8 +33,3 @@ public class UITexture : UIWidget
 	public Texture mainTexture;
 }
 
-public class UIPanel : UIRect
-{
-	float mAlpha = 1f;
-	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-}
