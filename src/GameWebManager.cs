@@ -1158,7 +1158,7 @@ public class GameWebManager : MonoBehaviour
             }
             else if (success == 5)
             {
-                reObject.SendMessage("OnExchangeError", 0, SendMessageOptions.DontRequireReceiver);
+                reObject.SendMessage("OnExchangeError", 1, SendMessageOptions.DontRequireReceiver);
             }
             else
             {

@@ -58,6 +58,7 @@ public class ShopTests
 			game.Do("click ShopGemToCoin.OnExchange", "click MessagePopup.OnOk", "wait 1");
 			Assert.Equal((GameServer.Store.CoinCap - 500, 25), (u.Coin, u.Ruby));
 			Assert.Equal((0L, 25), (GameData.Coin, GameData.ruby));
+			Assert.Equal(Game.Text(87), Popup());
 			Assert.False(LobbyGUIManager.Instance.isEnableTouchBlockPanel());
 		}
 	}
