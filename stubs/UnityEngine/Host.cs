@@ -64,10 +64,17 @@ namespace UnityEngine
 			Time.Reset(); Input.Reset(); Application.Reset(); PlayerPrefs.Reload();
 		}
 
-		static object Copy(object v)
+		// A new list or dictionary with the same items (an item found in map becomes its copy); other values as they are.
+		static object Copy(object v, Dictionary<object, object> map = null)
 		{
+			object m;
 			if (v is IDictionary) { IDictionary d = (IDictionary)Activator.CreateInstance(v.GetType()); foreach (DictionaryEntry e in (IDictionary)v) d[e.Key] = e.Value; return d; }
-			if (v is IList && !(v is Array)) { IList l = (IList)Activator.CreateInstance(v.GetType()); foreach (object e in (IList)v) l.Add(e); return l; }
+			if (v is IList && !(v is Array))
+			{
+				IList l = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object e in (IList)v) l.Add(e != null && map != null && map.TryGetValue(e, out m) ? m : e);
+				return l;
+			}
 			return v;
 		}
 
@@ -271,24 +278,13 @@ namespace UnityEngine
 					object v = f.GetValue(from);
 					object m;
 					if (v != null && map.TryGetValue(v, out m)) v = m;
-					else if (v is IList && !(v is Array))
-					{
-						IList l = (IList)Activator.CreateInstance(v.GetType());
-						foreach (object e in (IList)v) l.Add(e != null && map.TryGetValue(e, out m) ? m : e);
-						v = l;
-					}
-					else if (v is IDictionary)
-					{
-						IDictionary d = (IDictionary)Activator.CreateInstance(v.GetType());
-						foreach (DictionaryEntry e in (IDictionary)v) d[e.Key] = e.Value;
-						v = d;
-					}
 					else if (v is Array)
 					{
 						Array a = (Array)((Array)v).Clone();
 						for (int i = 0; i < a.Length && a.Rank == 1; i++) { object e = a.GetValue(i); if (e != null && map.TryGetValue(e, out m)) a.SetValue(m, i); }
 						v = a;
 					}
+					else v = Copy(v, map);
 					f.SetValue(to, v);
 				}
 			if (from is Behaviour) ((Behaviour)to).enabledRaw = ((Behaviour)from).enabled;

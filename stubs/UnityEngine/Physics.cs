@@ -161,10 +161,6 @@ namespace UnityEngine
 			}
 			return new RaycastHit2D();
 		}
-		public static Collider2D OverlapPoint(Vector2 p, int layerMask = -1)
-		{
-			return Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && (layerMask & 1 << c.gameObject.layer) != 0 && c.Contains(p));
-		}
 	}
 
 	public static class Physics

@@ -77,7 +77,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
 		public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
 		public static bool GetMouseButton(int b) { return mouseHeld[b]; }
-		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown[0]; } }
 		public static float GetAxis(string axis) { return 0; }
 	}
 
