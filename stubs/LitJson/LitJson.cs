@@ -11,11 +11,10 @@ using System.Text.Json;
 
 namespace LitJson
 {
-	public enum JsonType { None, Object, Array, String, Int, Long, Double, Boolean }
+	public enum JsonType { Object, Array, String, Int, Long, Double, Boolean }
 
 	public class JsonException : ApplicationException
 	{
-		public JsonException(string message) : base(message) { }
 		public JsonException(string message, Exception inner) : base(message, inner) { }
 	}
 
@@ -66,14 +65,7 @@ namespace LitJson
 			}
 		}
 
-		public JsonType GetJsonType() { return type; }
 		public bool IsObject { get { return type == JsonType.Object; } }
-		public bool IsArray { get { return type == JsonType.Array; } }
-		public bool IsString { get { return type == JsonType.String; } }
-		public bool IsInt { get { return type == JsonType.Int; } }
-		public bool IsLong { get { return type == JsonType.Long; } }
-		public bool IsDouble { get { return type == JsonType.Double; } }
-		public bool IsBoolean { get { return type == JsonType.Boolean; } }
 
 		public int Count
 		{
@@ -109,10 +101,7 @@ namespace LitJson
 			return (T)d.value;
 		}
 		public static explicit operator int(JsonData d) { return As<int>(d, JsonType.Int, "an int"); }
-		public static explicit operator long(JsonData d) { return d.type == JsonType.Int ? (int)d.value : As<long>(d, JsonType.Long, "a long"); }
-		public static explicit operator double(JsonData d) { return As<double>(d, JsonType.Double, "a double"); }
 		public static explicit operator string(JsonData d) { return As<string>(d, JsonType.String, "a string"); }
-		public static explicit operator bool(JsonData d) { return As<bool>(d, JsonType.Boolean, "a boolean"); }
 
 		public override string ToString()
 		{

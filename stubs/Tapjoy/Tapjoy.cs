@@ -16,7 +16,6 @@ namespace TapjoyUnity
 		public static event Action<string> OnVideoError;
 		public static event Action OnVideoComplete;
 		public static event Action<string, int> OnGetCurrencyBalanceResponse;
-		public static event Action<string, int> OnSpendCurrencyResponse;
 
 		public static bool VideoAvailable = Environment.GetEnvironmentVariable("TAPJOY_VIDEO") != "0";
 		public static int Earned = int.Parse(Environment.GetEnvironmentVariable("TAPJOY_EARN") ?? "0");
@@ -42,11 +41,7 @@ namespace TapjoyUnity
 			foreach (Action h in Live(OnVideoComplete)) h();
 		}
 		public static void GetCurrencyBalance() { foreach (Action<string, int> h in Live(OnGetCurrencyBalanceResponse)) h("ruby", balance); }
-		public static void SpendCurrency(int amount)
-		{
-			balance -= Math.Min(amount, balance);
-			foreach (Action<string, int> h in Live(OnSpendCurrencyResponse)) h("ruby", balance);
-		}
+		public static void SpendCurrency(int amount) { balance -= Math.Min(amount, balance); }
 		static IEnumerable<T> Live<T>(T d) where T : Delegate
 		{
 			return d == null ? Enumerable.Empty<T>() : d.GetInvocationList().Cast<T>().Where(h => !(h.Target is UnityEngine.Object o) || o != null).ToList();

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public static class AndroidJNI
 	{
 		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 	}
 
 	public class AndroidJavaObject : IDisposable
@@ -30,8 +29,6 @@ namespace UnityEngine
 		internal object target;
 		internal readonly string className;
 
-		/// <summary>Registers the stand-in whose static field "instance" (or a new object) a Java class name gives.</summary>
-		public static void RegisterClass(string className, Func<object> instance) { classes[className] = instance; }
 		/// <summary>The plugin's UnityPlayer.UnitySendMessage: delivered to the named object at the next frame.</summary>
 		public static void UnitySendMessage(string objectName, string method, string message) { messages.Add(new[] { objectName, method, message }); }
 		internal static void Deliver()
@@ -46,16 +43,9 @@ namespace UnityEngine
 
 		protected AndroidJavaObject(string className, bool isClass) { this.className = className; }
 		internal AndroidJavaObject(object target) { this.target = target; className = target.GetType().Name; }
-		public AndroidJavaObject(string className, params object[] args) : this(className, false)
-		{
-			Func<object> f;
-			if (!classes.TryGetValue(className, out f)) throw new Exception("java.lang.ClassNotFoundException: " + className);
-			target = f();
-		}
 
 		public void Call(string method, params object[] args) { Invoke(target, method, args); }
 		public T Call<T>(string method, params object[] args) { return (T)Wrap(Invoke(target, method, args), typeof(T)); }
-		public T Get<T>(string field) { return (T)Wrap(target.GetType().GetField(field).GetValue(target), typeof(T)); }
 		public void Dispose() { }
 
 		internal static object Invoke(object target, string method, object[] args)
@@ -95,7 +85,5 @@ namespace UnityEngine
 			object v = field == "instance" || field == "currentActivity" ? Lookup(className)() : null;
 			return (T)Wrap(v, typeof(T));
 		}
-		public T CallStatic<T>(string method, params object[] args) { return (T)Wrap(Invoke(Lookup(className)(), method, args), typeof(T)); }
-		public void CallStatic(string method, params object[] args) { Invoke(Lookup(className)(), method, args); }
 	}
 }

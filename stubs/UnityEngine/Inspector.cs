@@ -26,9 +26,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>Fills the null serialized fields of a component already on an object (see the rule above).</summary>
-		public static void Fill(Component c) { Host.Build(() => Fill(c, new List<Type>())); }
-
 		static void Fill(Component c, List<Type> path)
 		{
 			Type type = c.GetType();

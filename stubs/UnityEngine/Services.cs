@@ -13,9 +13,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt)
@@ -30,21 +27,18 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
 		public int tapCount;
 	}
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, Menu = 319, Home = 278 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
 		static readonly List<Touch> current = new List<Touch>();
-		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
-		static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3], mouseHeld = new bool[3];
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
 
 		/// <summary>The host sets a touch for the coming frame (and the mouse with it, as a phone's player does).</summary>
 		public static void SetTouch(Vector2 position, TouchPhase phase)
@@ -54,30 +48,20 @@ namespace UnityEngine
 			current.Clear();
 			current.Add(t);
 			mousePosition = position;
-			if (phase == TouchPhase.Began) { mouseDown[0] = true; mouseHeld[0] = true; }
-			if (phase == TouchPhase.Ended) { mouseUp[0] = true; mouseHeld[0] = false; }
 		}
 		/// <summary>The host presses a key for the coming frame.</summary>
-		public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
+		public static void PressKey(KeyCode key) { down.Add(key); }
 		internal static void EndFrame()
 		{
 			current.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < current.Count; i++) { Touch t = current[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; current[i] = t; }
-			down.Clear(); held.Clear();
-			for (int i = 0; i < 3; i++) { mouseDown[i] = mouseUp[i] = false; }
+			down.Clear();
 		}
-		internal static void Reset() { current.Clear(); EndFrame(); mouseHeld[0] = false; }
+		internal static void Reset() { current.Clear(); EndFrame(); }
 
 		public static int touchCount { get { return current.Count; } }
-		public static Touch[] touches { get { return current.ToArray(); } }
 		public static Touch GetTouch(int i) { return current[i]; }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
-		public static bool GetKey(KeyCode k) { return held.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
-		public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
-		public static bool GetMouseButton(int b) { return mouseHeld[b]; }
-		public static float GetAxis(string axis) { return 0; }
 	}
 
 	public static class Screen
@@ -85,30 +69,16 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 720;
 		public static bool fullScreen = true;
-		public static int sleepTimeout;
-		public static float dpi = 320;
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
-	public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Korean = 23, English = 10, Japanese = 22, Chinese = 6, Unknown = 42 }
-	public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
 	public static class Application
 	{
 		/// <summary>Settings of the stand-in: the network and the phone's language.</summary>
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate = 30;
-		public static bool runInBackground;
-		public static string version = "1.0";
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
 		public static string loadedLevelName { get { return Host.LoadedScene; } }
 		/// <summary>Pages the game opened (Application.OpenURL), newest last.</summary>
 		public static readonly List<string> OpenedUrls = new List<string>();
@@ -132,8 +102,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier = Environment.GetEnvironmentVariable("DEVICE_ID") ?? "headless-device-" + Environment.MachineName;
-		public static string deviceModel = "Headless";
-		public static string operatingSystem = "Android OS (stand-in)";
 	}
 
 	public static class PlayerPrefs
@@ -159,21 +127,12 @@ namespace UnityEngine
 		}
 		static void Set(string key, string v) { Values[key] = v; Save(); }
 		public static void SetInt(string key, int v) { Set(key, v.ToString()); }
-		public static void SetFloat(string key, float v) { Set(key, v.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string v) { Set(key, v ?? ""); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : def; }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static float GetFloat(string key, float def)
-		{
-			string v; float r;
-			return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : def;
-		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string def) { string v; return Values.TryGetValue(key, out v) ? v : def; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public static class Debug
@@ -183,16 +142,9 @@ namespace UnityEngine
 		public static readonly List<string> Lines = new List<string>();
 		static void Write(string s) { Lines.Add(s); if (Lines.Count > 5000) Lines.RemoveRange(0, 1000); Sink?.Invoke(s); }
 		public static void Log(object m) { Write(m == null ? "Null" : m.ToString()); }
-		public static void Log(object m, Object context) { Log(m); }
 		public static void LogWarning(object m) { Write("Warning: " + m); }
 		public static void LogError(object m) { Write("Error: " + m); }
-		public static void LogError(object m, Object context) { LogError(m); }
 		public static void LogException(Exception e) { Write("Exception: " + e); }
-		public static void LogFormat(string f, params object[] a) { Log(string.Format(f, a)); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 
 	public static class Resources
@@ -206,7 +158,6 @@ namespace UnityEngine
 			return "Resources";
 		}
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
 			GameObject prefab = Host.Prefab(path);
@@ -225,7 +176,6 @@ namespace UnityEngine
 			}
 			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 }
 
@@ -235,7 +185,6 @@ namespace UnityEngine
 	public struct NetworkPlayer
 	{
 		public string externalIP { get { return Network.ExternalIP; } }
-		public string ipAddress { get { return "127.0.0.1"; } }
 	}
 	// Stand-in for Unity's legacy networking: nothing connects; the machine's outside address is a setting.
 	public static class Network

@@ -15,15 +15,13 @@ namespace UnityEngine
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 		public byte[] data
 		{
 			get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value)))); }
 		}
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static HttpClient client;
 		static string clientProxy;
@@ -37,7 +35,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data) { }
 		public WWW(string url, byte[] postData)
 		{
 			this.url = url;
@@ -80,8 +77,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool isDone { get { return finished || task == null || task.IsCompleted; } }
-		public float progress { get { return isDone ? 1 : 0; } }
 		public string error { get { Finish(); return err; } }
 		public byte[] bytes { get { Finish(); return body ?? new byte[0]; } }
 		public string text { get { Finish(); return body == null ? "" : Encoding.UTF8.GetString(body); } }
@@ -94,9 +89,7 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 	}
 }
