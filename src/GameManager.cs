@@ -55,7 +55,6 @@ public class GameManager : MonoBehaviour
 	public SpawnPool CharacterBulletPool { get { return m_characterBulletPool; } }
 	public SpawnPool EtcPool { get { return m_etcPool; } }
 	public int Score { get { return m_score; } }
-	public int Gold { get { return m_gold; } }
 	public int MidBossCount { get; set; }
 	// the boss fight is on
 	public bool Boss { get { return m_boss; } }
@@ -131,9 +130,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	int m_kill;
-	public int Kill { get { return m_kill; } }
 
-	// The run's end (issue 9): the continue prompt, the game over, the stage clear after the victory, back to the lobby.
+	// The run's end: the continue prompt, the game over, the stage clear after the victory, back to the lobby.
 	const int KILL_EXP = 10;
 	const float CLEAR_TIME = 3f;		// the victory run gathers the coins first
 	int m_continueCount;

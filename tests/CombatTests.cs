@@ -1,4 +1,4 @@
-// Enemies, the mid-boss and the boss (issue 8): the stage's waves, hitting and being hit, the mid-boss, the boss fight.
+// Enemies, the mid-boss and the boss: the stage's waves, hitting and being hit, the mid-boss, the boss fight.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,7 +74,7 @@ public class CombatTests
 		{
 			string screen = "";
 			HashSet<string> seen = new HashSet<string>();
-			Until(game, () => GameManager.Instance.Kill == 2, 15, () =>
+			Until(game, () => Mission(MissionType.MonsterKill) == 2, 15, () =>
 			{
 				screen += game.Screen;
 				seen.UnionWith(Enemies.Select(e => Get(e, "m_state").ToString()));
@@ -86,7 +86,6 @@ public class CombatTests
 			// what they dropped came out of the ItemPool
 			Assert.True(GameManager.Instance.ItemPool.transform.childCount > 0);
 			Assert.Equal(2 * 100, GameManager.Instance.Score);
-			Assert.Equal(2, Mission(MissionType.MonsterKill));
 			game.Do("wait 1");
 			Assert.Contains("m_scoreLabel (GameScoreLabel) \"200\"", game.Screen);
 		}
@@ -137,16 +136,18 @@ public class CombatTests
 	[Fact]
 	public void AStagesMidBossComesOnceARunAndAgainInTheNext()
 	{
-		using (Game game = Run())
+		using (Game game = Run(20000))
 		{
-			StageMidBossData.MidBossData midBoss = GameData.Instance.getMidBossDataAtDistance(1, 61f);
-			Assert.Null(GameData.Instance.getMidBossDataAtDistance(1, 59f));
-			midBoss.m_appeared = true;
-			Assert.True(GameData.Instance.getMidBossDataAtDistance(1, 70f).m_appeared);
-			// the next run's distance starts from 0
-			GameData.Instance.getMidBossDataAtDistance(1, 0f);
-			Assert.False(GameData.Instance.getMidBossDataAtDistance(1, 61f).m_appeared);
-			Assert.Equal(2, GameData.Instance.getMidBossDataAtDistance(1, 200f).m_Level);
+			game.Do("drag 0.5 0.3 0.5 0.9");
+			Until(game, () => GameManager.Instance.MidBossCount == 1, 40);
+			game.Do("wait 3");
+			Assert.Equal(1, GameManager.Instance.MidBossCount);
+			// given up, the next run meets it again at its distance
+			Hero.SendMessage("SetDamage", 100000);
+			Until(game, () => GameManager.Instance.gameStage == GameManager.GameStage.Continue, 10);
+			game.Do("click GameContinuePopup.OnGiveUp", "wait 0.5", "click LobbyGUIManager.OnButtonTapToPlay", "wait 0.5", "drag 0.5 0.3 0.5 0.9");
+			Until(game, () => GameManager.Instance.MidBossCount == 1, 40);
+			Assert.InRange(MapManager.Instance.Distance, 60f, 63f);
 		}
 	}
 

@@ -1,5 +1,5 @@
 // The lobby: the hero's state, attribute and skill upgrades, reenlist, the hero carousel, settings, message popups,
-// the account, events and notices, keep-alive (issue 4).
+// the account, events and notices, keep-alive.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -297,22 +297,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void KeepAliveFindsABlockedUserAndTheBackKeyReturnsToTheTitle()
-	{
-		using (Game game = new Game())
-		{
-			GameServer.User u = game.Veteran();
-			game.Login();
-			u.Blocked = true;
-			game.Do("wait 61");
-			Assert.Equal(Game.Text(118), Game.Find<MessagePopup>().messageLabel.text);
-			game.Do("key Escape", "wait 0.5");
-			Assert.Equal("Title", Application.loadedLevelName);
-		}
-	}
-
-	[Fact]
-	public void KeepAliveGoesOnWhileTheLoginHoldsAndALoginElsewhereIsShown()
+	public void KeepAliveGoesOnWhileTheLoginHoldsAndABlockedUserGoesBackToTheTitle()
 	{
 		using (Game game = new Game())
 		{
@@ -320,9 +305,11 @@ public class LobbyTests
 			game.Login();
 			game.Do("wait 61");
 			Assert.False(Shown("messagePopup"));
-			u.Identifier = "another-device";
+			u.Blocked = true;
 			game.Do("wait 60");
-			Assert.Equal(Game.Text(115), Game.Find<MessagePopup>().messageLabel.text);
+			Assert.Equal(Game.Text(118), Game.Find<MessagePopup>().messageLabel.text);
+			game.Do("key Escape", "wait 0.5");
+			Assert.Equal("Title", Application.loadedLevelName);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// The lobby's mailbox, missions, daily missions and ranking (issue 5).
+// The lobby's mailbox, missions, daily missions and ranking.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,8 +1,9 @@
-// The run's end and progression (issue 9): the continue prompt, game over, stage clear, exp and level up, missions from
+// The run's end and progression: the continue prompt, game over, stage clear, exp and level up, missions from
 // play, the tutorial, dialog events, and the in-game checks (maintenance, keep-alive).
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -73,14 +74,17 @@ public class ProgressTests
 		using (Game game = Run((u, c) => { (u.Coin, u.BestScore) = (1000, 10); MeldedorActivity.Account = "acc"; }, hpAdd: -700, attAdd: 400))
 		{
 			Dies(game);
-			int score = GameManager.Instance.Score, gold = GameManager.Instance.Gold, kill = GameManager.Instance.Kill;
+			int score = GameManager.Instance.Score, gold = int.Parse(Regex.Match(game.Screen, "m_goldLabel \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
 			Assert.True(score > 10 && gold > 0);
 			// the coins so far are saved at the death
 			game.Do("wait 0.5");
 			Assert.Equal(1000 + gold, User(game).Coin);
 			game.Do("click GameContinuePopup.OnGiveUp", "wait 0.5");
 			GameServer.User u = User(game);
-			Assert.Equal((1000 + gold, score, kill, 1), (u.Coin, u.BestScore, u.BestKill, u.Characters[0].Stage));
+			Assert.Equal((1000 + gold, score, 1), (u.Coin, u.BestScore, u.Characters[0].Stage));
+			// the best kill is the run's kills, which the daily mission counted
+			Assert.True(u.BestKill > 0);
+			Assert.Equal(u.BestKill, u.Daily.Single().Value);
 			Assert.Equal((GameData.GetCharacterData(0).level, GameData.GetCharacterData(0).exp), (u.Characters[0].Level, u.Characters[0].Exp));
 			Assert.True(LobbyGUIManager.Instance.gameObject.activeSelf);
 			Assert.Null(Hero);
@@ -97,9 +101,9 @@ public class ProgressTests
 		using (Game game = Run(hpAdd: 20000, attAdd: 400))
 		{
 			Until(game, () => Stage == GameManager.GameStage.Auto, 200);
-			int kills = GameManager.Instance.Kill;
 			game.Do("wait 3.5");
 			GameServer.User u = User(game);
+			int kills = u.BestKill;
 			Assert.Equal(GameManager.GameStage.Lobby, Stage);
 			Assert.Equal((2, 2), (u.Characters[0].Stage, GameData.stageLevel));
 			Assert.Contains("stageLevelLabel \"2\"", game.Screen);
@@ -121,10 +125,11 @@ public class ProgressTests
 	{
 		using (Game game = Run((u, c) => (c.Exp, c.Skill, c.SkillLevel1) = (95, 1, 1), attAdd: 200))
 		{
-			Until(game, () => GameManager.Instance.Kill > 0, 30);
+			Func<int> kills = () => GameData.Instance.GetOnGoingMission().Cast<MissionData.OnGoingMission>().First(m => m.type == MissionType.MonsterKill).value;
+			Until(game, () => kills() > 0, 30);
 			CharacterData data = GameData.GetCharacterData(0);
 			// EXP x2: 20 a kill
-			Assert.Equal((2, 95 + 20 * GameManager.Instance.Kill - 100), (data.level, data.exp));
+			Assert.Equal((2, 95 + 20 * kills() - 100), (data.level, data.exp));
 			Assert.Contains("m_levelUp/m_HPUpLabel \"+50\"", game.Screen);
 			Assert.Contains("m_levelUp/m_AttUpLable \"+5\"", game.Screen);
 			Assert.Equal(1050, Hero.MaxHP);
@@ -211,17 +216,14 @@ public class ProgressTests
 		}
 	}
 
-	[Theory]
-	[InlineData(true, 118)]
-	[InlineData(false, 115)]
-	public void KeepAliveRefusalsInARunShowTheirPopupAndOkGoesBackToTheTitle(bool blocked, int text)
+	[Fact]
+	public void ALoginElsewhereFoundInARunShowsItsPopupAndOkGoesBackToTheTitle()
 	{
 		using (Game game = Run(hpAdd: 20000))
 		{
-			if (blocked) User(game).Blocked = true;
-			else User(game).Identifier = "another device";
+			User(game).Identifier = "another device";
 			Until(game, () => game.Screen.Contains("m_messagePopup/"), 61);
-			Assert.Contains("\"" + Game.Text(text) + "\"", game.Screen);
+			Assert.Contains("\"" + Game.Text(115) + "\"", game.Screen);
 			game.Do("click GameMessagePopup.OnOK", "wait 0.5");
 			Assert.Equal("Title", Application.loadedLevelName);
 		}

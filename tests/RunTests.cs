@@ -1,4 +1,4 @@
-// A run (issue 7): tap to play from the lobby, the scrolling map, moving, pickups and the drone, skills and Fever, the
+// A run: tap to play from the lobby, the scrolling map, moving, pickups and the drone, skills and Fever, the
 // in-game messages; the new player's way from the lobby into the first run.
 using System.Linq;
 using System.Reflection;
@@ -25,7 +25,7 @@ public class RunTests
 	static UISprite Bar(string name) { return GameObject.Find(name).GetComponent<UISprite>(); }
 	static string[] Spawned(params PathologicalGames.SpawnPool[] pools) { return pools.SelectMany(p => Enumerable.Range(0, p.Count).Select(i => p[i].name)).ToArray(); }
 
-	// What an enemy's death drops (issue 8) lands in front of the character.
+	// What an enemy's death drops lands in front of the character.
 	static void Drop(string item, float z = 1f) { GameManager.Instance.ItemPool.Spawn(item, new Vector3(0f, 0.1f, z), Quaternion.identity); }
 
 	[Fact]
@@ -89,7 +89,6 @@ public class RunTests
 		{
 			Drop("Gold2");
 			game.Do("wait 1.5");
-			Assert.Equal(100, GameManager.Instance.Gold);
 			Assert.Contains("m_goldLabel \"100\"", game.Screen);
 			Hero.SendMessage("SetDamage", 300);
 			Drop("HP");
@@ -111,7 +110,7 @@ public class RunTests
 			Assert.True(Hero.Lucky);
 			Drop("Gold1");
 			game.Do("wait 1.5");
-			Assert.Equal(10 * 2 * 2, GameManager.Instance.Gold);
+			Assert.Contains("m_goldLabel \"" + 10 * 2 * 2 + "\"", game.Screen);
 			game.Do("wait 8");
 			Hero.SendMessage("SetDamage", 300f);
 			Assert.Equal(820, Hero.HP);

@@ -1,4 +1,4 @@
-// The shop (issue 6): gem to coin, buying rubies, the coupon, video ads, the offerwall and the tutorial reward.
+// The shop: gem to coin, buying rubies, the coupon, video ads, the offerwall and the tutorial reward.
 using System.Reflection;
 using TapjoyUnity;
 using UnityEngine;

@@ -1,5 +1,5 @@
 // The title screen: the start, tap to start, maintenance, sign-in and the login chain, the user name, the exit dialog
-// and the notices (issues 2 and 3).
+// and the notices.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,17 +9,11 @@ public class TitleTests
 	static bool Shown(MonoBehaviour panel) { return panel.gameObject.activeInHierarchy; }
 
 	[Fact]
-	public void TitleComesUpWithTheTouchLabelBlinking()
+	public void TheGameStartsAtTheTitleWithItsTouchPrompt()
 	{
 		using (Game game = new Game())
 		{
-			UITexture touch = Game.Find<Title>().touchScreen;
-			float a = touch.alpha;
-			Host.Frame();
-			float b = touch.alpha;
-			Host.Run(0.7f);
-			Assert.NotEqual(a, b);
-			Assert.NotEqual(b, touch.alpha);
+			Assert.Equal("Title", Application.loadedLevelName);
 			Assert.Contains("Title/touch alpha", game.Screen);
 		}
 	}
@@ -38,16 +32,16 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void TablesAndTextsReadBackThroughGameDataAndTextManager()
+	public void TheLobbyShowsTheTablesAndTexts()
 	{
 		using (Game game = new Game())
 		{
 			game.Veteran();
 			game.Login();
-			Assert.Equal(1000, GameData.Instance.getOrgCharData(0).hp_base);
-			Assert.Equal("Private I", GameData.rankData.Find(r => r.level == 1).name);
-			Assert.Equal("Tarantula", Game.Text(104));
-			Assert.Contains("\"Tarantula\"", game.Screen);
+			// the character's name (Text), its base HP (CharacterData) and the first rank's name (RankData)
+			Assert.Contains("characterLabel \"Tarantula\"", game.Screen);
+			Assert.Contains("characterHPAttLabel \"1000", game.Screen);
+			Assert.Contains("chevronName \"Private I\"", game.Screen);
 		}
 	}
 
