@@ -1,4 +1,4 @@
-// The enemies' part of the prefab list (issue 8): the field enemies, the mid-boss and the boss with their inspector
+// The enemies' part of the prefab list: the field enemies, the mid-boss and the boss with their inspector
 // values and the animation events their clips send (after a cue: its delay, the message), their bullets, rockets and
 // bombs, and their effects; and the run scene's enemy spawner.
 using UnityEngine;

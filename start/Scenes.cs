@@ -79,7 +79,7 @@ public static partial class Scenes
 	// The run's part of the "Test" scene (the HUD, the map, the pools): see RunScene.cs.
 	static partial void Run();
 
-	// The hero screen and its characters, the upgrade screens, the reenlist scene, the settings and the event badges (issue 4).
+	// The hero screen and its characters, the upgrade screens, the reenlist scene, the settings and the event badges.
 	static void Lobby(LobbyGUIManager lobby)
 	{
 		Into(lobby, "upgrade1", "upgrade1HPLabel", "upgrade1AttackLabel", "reenlistButton", "reenlistButtonLabel", "reenlistButtonCollider",
@@ -132,7 +132,7 @@ public static partial class Scenes
 		}
 	}
 
-	// The mailbox, missions, daily missions and ranking (issue 5): their grids and row prefabs, the lobby's mission buttons.
+	// The mailbox, missions, daily missions and ranking: their grids and row prefabs, the lobby's mission buttons.
 	static void MailMissions(LobbyGUIManager lobby)
 	{
 		LobbyMailPanel mail = (LobbyMailPanel)Field(lobby, "m_lobbyMailPanel").GetValue(lobby);
@@ -156,7 +156,7 @@ public static partial class Scenes
 			foreach (Component c in (Component[])Field(ranking, list).GetValue(ranking)) c.transform.SetParent(rank.transform, false);
 	}
 
-	// The shop (issue 6): gem to coin at the server stand-in's rate (ServerSettings.CoinsPerGem = 100), a ruby item, the
+	// The shop: gem to coin at the server stand-in's rate (ServerSettings.CoinsPerGem = 100), a ruby item, the
 	// coupon, the video ad and offerwall buttons; the tutorial reward dialog's sprite and time.
 	static void Shop(LobbyGUIManager lobby)
 	{
