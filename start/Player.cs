@@ -41,10 +41,13 @@ public static class Player
 			case "show":
 				output.Write(Show());
 				break;
+			case "network":
+				Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+				break;
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class[@object].Method [arg], type TEXT, wait SECONDS, show, quit");
+				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class[@object].Method [arg], type TEXT, wait SECONDS, show, network off|on, quit");
 				return true;
 		}
 		Host.Run(0.2f);
