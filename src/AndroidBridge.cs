@@ -67,6 +67,7 @@ public class AndroidBridge : MonoBehaviour
 			ZepeUID = (string)data["uid"];
 		}
 		if (m_loginObject != null) {
+			if ((int)data["result"] == 2) m_loginObject.SendMessage("ShowVailidLogin", SendMessageOptions.DontRequireReceiver); // the platform refused the account
 			m_loginObject.SendMessage("OnZepeLogInComplete", SendMessageOptions.DontRequireReceiver);
 		}
 	}

@@ -26,10 +26,11 @@ public sealed class Game : IDisposable
 		Debug.Sink = null;
 		Debug.Lines.Clear();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Application.systemLanguage = SystemLanguage.English;
 		MeldedorActivity.Account = null;
 		MeldedorActivity.EventNotToday = false;
 		MeldedorActivity.Opened.Clear();
-		MeldedorActivity.WithFacebook = MeldedorActivity.PaidForTest = false;
+		MeldedorActivity.WithFacebook = MeldedorActivity.PaidForTest = MeldedorActivity.Refused = false;
 		TapjoyUnity.Tapjoy.Earned = 0;
 		TapjoyUnity.Tapjoy.VideoAvailable = UnityEngine.Advertisements.Advertisement.Ready = true;
 		if (!start) return;

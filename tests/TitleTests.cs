@@ -248,4 +248,40 @@ public class TitleTests
 			Assert.Equal("Title", Application.loadedLevelName);
 		}
 	}
+
+	[Fact]
+	public void ARefusedSignInSaysSoAndItsOkLogsOutToTheTitle()
+	{
+		using (Game game = new Game())
+		{
+			MeldedorActivity.Refused = true;
+			PlayerPrefs.SetString("android.signin.session", "acc-old");
+			Title title = Game.Find<Title>();
+			game.Do("tap", "wait 1");
+			Assert.Contains("\"" + Game.TitleText(16) + "\"", game.Screen);
+			game.Do("click TitleMessagePanel.OnOk", "wait 0.5");
+			Assert.False(Shown(title.m_MessagePanel));
+			Assert.Equal("", PlayerPrefs.GetString("android.signin.session", ""));
+			Assert.True(title.touchScreen.gameObject.activeInHierarchy);
+			Assert.Empty(game.Server.Store.Users);
+		}
+	}
+
+	[Fact]
+	public void OnAKoreanDeviceTheTitleAndTheLobbyShowTheKoreanTexts()
+	{
+		using (Game game = new Game(start: false))
+		{
+			Application.systemLanguage = SystemLanguage.Korean;
+			Scenes.Register();
+			Application.LoadLevel("Title");
+			Host.Run(0.5f);
+			game.Veteran().Name = null;
+			game.Do("tap", "wait 2", "type A", "click Title.OnInputUserName");
+			Assert.Contains("\"이름은 2~7자여야 합니다.\"", game.Screen);
+			game.Do("click TitleMessagePanel.OnOk", "type Kim", "click Title.OnInputUserName", "wait 3");
+			Assert.Equal("Test", Application.loadedLevelName);
+			Assert.Contains("\"타란툴라\"", game.Screen);
+		}
+	}
 }

@@ -1,8 +1,8 @@
 // Stand-in for the game's Android plugin (com.weltevex.toybeeplugin.MeldedorActivity): the sign-in (Zepe account or
 // guest, Facebook id and friends), the web views, push settings and the Payraiz billing. It answers the game through
 // UnitySendMessage as the plugin would. Sign-in gives a guest, or the account that the SIGNIN_ACCOUNT setting names
-// (with Facebook and three friends when SIGNIN_FACEBOOK=1); billing always answers unpaid, unless a test's own call
-// sets it paid. Nothing leaves the machine: a web view prints the address it would open.
+// (with Facebook and three friends when SIGNIN_FACEBOOK=1), or is refused when SIGNIN_REFUSED=1; billing always
+// answers unpaid, unless a test's own call sets it paid. Nothing leaves the machine: a web view prints the address it would open.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,6 +15,7 @@ public class MeldedorActivity
 	/// <summary>The account the player signs in with (null: none, so a title sign-in is a guest).</summary>
 	public static string Account = Environment.GetEnvironmentVariable("SIGNIN_ACCOUNT");
 	public static bool WithFacebook = Environment.GetEnvironmentVariable("SIGNIN_FACEBOOK") == "1";
+	public static bool Refused = Environment.GetEnvironmentVariable("SIGNIN_REFUSED") == "1";
 	/// <summary>Only a test's own call sets this; no setting or start does.</summary>
 	public static bool PaidForTest;
 	/// <summary>The player ticks "don't show today" on each event board (only a test's own call sets this).</summary>
@@ -25,6 +26,7 @@ public class MeldedorActivity
 
 	public void Login(string objectName, bool fromTitle)
 	{
+		if (Refused) { Debug.Log("Sign-in stand-in: refused"); AndroidJavaObject.UnitySendMessage(objectName, "OnLoginResult", "{\"result\":2}"); return; }
 		string account = PlayerPrefs.GetString(Session, "");
 		if (account == "" && !fromTitle) account = Account ?? "test-account";
 		if (account == "" && fromTitle && Account != null) account = Account;
