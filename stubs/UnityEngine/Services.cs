@@ -78,7 +78,7 @@ namespace UnityEngine
 	{
 		/// <summary>Settings of the stand-in: the network and the phone's language.</summary>
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
+		public static SystemLanguage systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE") ?? "English");
 		public static string loadedLevelName { get { return Host.LoadedScene; } }
 		/// <summary>Pages the game opened (Application.OpenURL), newest last.</summary>
 		public static readonly List<string> OpenedUrls = new List<string>();
