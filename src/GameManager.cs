@@ -197,6 +197,7 @@ public class GameManager : MonoBehaviour
 		Destroy(m_Character.gameObject);
 		m_Character = null;
 		m_Boss = null;
+		DialogEventManager.Instance.NextTutorial();
 		m_gui.gameObject.SetActive(false);
 		LobbyGUIManager.Instance.gameObject.SetActive(true);
 		LobbyGUIManager.Init();

@@ -59,7 +59,7 @@ public class LobbyTests
 		using (Game game = new Game())
 		{
 			GameServer.User u = game.Veteran();
-			u.Coin = 2500;
+			u.Coin = 1500;
 			u.Characters[0].SkillPoint = 2;
 			game.Login();
 			game.Do("click LobbyGUIManager.OnUpgrade3", "click SkillItem@skillItems1.OnButtonClick", "click SkillPopup.OnUpgrade", "wait 1");

@@ -226,4 +226,61 @@ public class ProgressTests
 			Assert.Equal("Title", Application.loadedLevelName);
 		}
 	}
+
+	// A new player's first run as the tutorial leads: the name, the PB skill and its texts; then the run goes on.
+	static Game FirstRun(Game game)
+	{
+		UnityEngine.Random.seed = 8;
+		game.Do("tap", "wait 2", "type Neo", "click Title.OnInputUserName", "wait 3", "click NPCDialog.OnNext", "wait 20", "click GUIManager.OnPBSkill", "wait 3");
+		for (int id = 302; id <= 306; id++) game.Do("click NPCDialog.OnNext", "wait 0.5");
+		return game;
+	}
+
+	// After a death, the second run: the active skill and its texts.
+	static void SecondRun(Game game)
+	{
+		Dies(game);
+		game.Do("click GameContinuePopup.OnGiveUp", "wait 0.5", "click LobbyGUIManager.OnButtonTapToPlay", "wait 0.5", "click GUIManager.OnActiveSkill", "wait 2.5");
+		for (int id = 308; id <= 310; id++)
+		{
+			Assert.Equal(Game.Text(id), Said);
+			game.Do("click NPCDialog.OnNext", "wait 0.5");
+		}
+	}
+
+	[Fact]
+	public void AMidBossTextLeftUntappedEndsWithItsRunAndTheNextRunsTutorialGoesOn()
+	{
+		using (Game game = FirstRun(new Game()))
+		{
+			Until(game, () => Said == Game.Text(201), 120);
+			SecondRun(game);
+			Assert.Equal(2, User(game).TutorialStep);
+		}
+	}
+
+	// The lobby part's skill lesson is paid with what the two runs leave: skill 1 is learned and equipped for the next login.
+	[Fact]
+	public void ANewPlayerFollowingTheTutorialLearnsAndEquipsSkill1()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		using (GameServer.Server server = GameServer.Server.Start(0))
+		{
+			using (Game game = FirstRun(new Game(server: server, prefsFile: prefs)))
+			{
+				SecondRun(game);
+				Dies(game);
+				game.Do("click GameContinuePopup.OnGiveUp", "wait 0.5", "click LobbyGUIManager.OnUpgrade3", "click SkillItem@skillItems1.OnButtonClick",
+					"click SkillPopup.OnUpgrade", "wait 1", "click SkillPopup.OnEquip", "wait 1", "click NPCDialog.OnNext", "wait 0.5");
+				Assert.Equal(3, User(game).TutorialStep);
+			}
+			using (Game game = new Game(server: server, prefsFile: prefs))
+			{
+				game.Login().Do("click LobbyGUIManager.OnUpgrade3");
+				Assert.Contains("skillItems1/skillLevel \"LV.1\"", game.Screen);
+				Assert.True(((SkillItem[])Get(LobbyGUIManager.Instance, "skillItems"))[1].equipMark.activeSelf);
+			}
+		}
+		System.IO.File.Delete(prefs);
+	}
 }
