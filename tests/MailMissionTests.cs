@@ -194,10 +194,11 @@ public class MailMissionTests
 	}
 
 	[Fact]
-	public void AGuestIsAskedToLogInAndAPlayerWithoutFacebookGetsTheConnectPanel()
+	public void AGuestIsAskedToLogInGetsTheConnectPanelAndConnectsToTheFriendsRanking()
 	{
 		using (Game game = new Game())
 		{
+			MeldedorActivity.WithFacebook = true;
 			game.Veteran().BestScore = 1234;
 			game.Login().Do("click LobbyGUIManager.OnRanking");
 			Assert.Equal(Game.Text(96), Popup());
@@ -208,6 +209,9 @@ public class MailMissionTests
 			Assert.Empty(All<TopRanker>());
 			game.Do("click RankingPanel.OnGlobalRank");
 			Assert.Equal(Game.Text(124), Popup());
+			game.Do("click MessagePopup.OnOk", "click RankingPanel.OnFacebookConnect", "wait 1");
+			Assert.DoesNotContain("m_facebookConnectPanel", game.Screen);
+			Assert.Equal(new[] { Game.Text(99) }, All<TopRanker>().Select(r => Get<UILabel>(r, "m_nameLabel").text));
 		}
 	}
 }

@@ -50,6 +50,7 @@ public class MeldedorActivity
 
 	public void GetFacebookFriends(string objectName)
 	{
+		GetFacebookID(objectName);
 		List<string> friends = new List<string>();
 		if (FacebookId != "")
 			for (int i = 1; i <= 3; i++) friends.Add("{\"id\":\"fb-friend-" + i + "\",\"name\":\"Friend " + i + "\",\"photo\":\"" + Photo("fb-friend-" + i) + "\"}");
