@@ -145,7 +145,9 @@ public static partial class Scenes
 		DailyMissionPanel daily = (DailyMissionPanel)Field(lobby, "dailyMissionPanel").GetValue(lobby);
 		daily.gameObject.AddComponent<UITable>();
 		Field(daily, "m_DailyLineObject").SetValue(daily, RowPrefab<DailyMissionLinePanel>("DailyMissionLine", line => Items<UIDayMission>(line, "m_DayMissions", 3)));
-		Button<MissionButton>(Object(lobby, "mainLobby").transform, "missionButton");
+		// each count label sits in its badge, which hides it with the badge
+		foreach (Component badge in new Component[] { Button<MissionButton>(Object(lobby, "mainLobby").transform, "missionButton"), missions.m_BottomButton })
+			Under(badge, "m_CompletedLabel", "m_CompleteCountObjet");
 		Button<DailyMissionButton>(Object(lobby, "mainLobby").transform, "dailyMissionButton");
 		RankingPanel ranking = (RankingPanel)Field(lobby, "m_rankingPanel").GetValue(lobby);
 		GameObject rank = Object(ranking, "m_RankObject");

@@ -90,7 +90,7 @@ public class MailMissionTests
 		{
 			GameServer.User u = WithMissions(game, (401, 3, 1), (101, 0, 1), (701, 6, 1));
 			game.Login();
-			Assert.Contains("missionButton/m_CompletedLabel \"2\"", game.Screen);
+			Assert.Contains("missionButton/m_CompleteCountObjet/m_CompletedLabel \"2\"", game.Screen);
 			game.Do("click LobbyGUIManager.OnMission2");
 			string[] progress = All<LobbyMissionItem>().Select(i => i.m_pregress.text).ToArray();
 			Assert.Equal(new[] { "1 / 1", "1 / 1", "1 / 3" }, progress);
@@ -103,7 +103,7 @@ public class MailMissionTests
 			Assert.Equal(new[] { 102, 401, 701 }, u.Missions.Keys.OrderBy(k => k));
 			Assert.Equal(new[] { "Reenlist 1 times", "Defeat 3 mid-bosses", string.Format(Game.Text(9), 5) }, All<LobbyMissionItem>().Select(i => i.m_name.text));
 			game.Do("click MessagePopup.OnOk", "click LobbyGUIManager.OnMainLobby");
-			Assert.Contains("missionButton/m_CompletedLabel \"1\"", game.Screen);
+			Assert.Contains("missionButton/m_CompleteCountObjet/m_CompletedLabel \"1\"", game.Screen);
 		}
 	}
 
