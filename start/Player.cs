@@ -44,7 +44,7 @@ public static class Player
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class[@object].Method [arg], type TEXT, wait SECONDS, show, quit");
+				output.WriteLine("commands: tap [x y], drag x1 y1 x2 y2, key NAME, click Class[@object].Method, type TEXT, wait SECONDS, show, quit");
 				return true;
 		}
 		Host.Run(0.2f);
@@ -80,16 +80,15 @@ public static class Player
 	{
 		string[] parts = target.Split(new[] { ' ' }, 2);
 		int dot = parts[0].LastIndexOf('.');
-		if (dot < 0) return "click Class.Method [arg]";
+		if (dot < 0) return "click Class.Method";
 		string type = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1), at = null;
 		if (type.Contains('@')) { at = type.Substring(type.IndexOf('@') + 1); type = type.Substring(0, type.IndexOf('@')); }
 		MonoBehaviour c = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == type && (at == null || b.name == at));
 		if (c == null) return "no active " + type;
-		MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == method);
-		if (m == null) return type + " has no " + method;
-		object[] args = m.GetParameters().Select(pi => parts.Length > 1 ? Convert.ChangeType(parts[1], pi.ParameterType.IsEnum ? typeof(int) : pi.ParameterType, CultureInfo.InvariantCulture) : pi.DefaultValue).ToArray();
-		if (m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum) args[0] = Enum.ToObject(m.GetParameters()[0].ParameterType, args[0]);
-		try { m.Invoke(m.IsStatic ? null : c, args); }
+		// a button's, toggle's or input's callback takes nothing (NGUI's EventDelegate.Callback, the OnClick message); a plugin's answer brings its message
+		MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == 0);
+		if (m == null || parts.Length > 1) return type + " has no " + method + " that a button calls";
+		try { m.Invoke(m.IsStatic ? null : c, null); }
 		catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 		return "clicked " + parts[0];
 	}

@@ -75,6 +75,9 @@ public class ShopTests
 			Assert.Contains("Billing stand-in: unpaid", game.Log);
 			Assert.False(LobbyGUIManager.Instance.isEnableTouchBlockPanel());
 			Assert.Equal((7, 7), (u.Ruby, GameData.ruby));
+			// the billing plugin's answer is not the player's to type
+			game.Do("click PayraizManager.onPurchaseResult {\"RESULT_CODE\":\"100\",\"ORDER_NO\":\"R2\"}", "wait 1");
+			Assert.Equal((7, 7), (u.Ruby, GameData.ruby));
 		}
 	}
 
