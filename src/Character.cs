@@ -249,6 +249,19 @@ public abstract class Character : MonoBehaviour
 		}
 	}
 
+	// A boss's hit (IronSteel sends where it stands) pushes the character a unit away from there, within its lane, as the
+	// character's hits push the boss.
+	void ImpactPosition(Vector3 position)
+	{
+		if (m_unbeatable || m_characterState == CharacterState.Death)
+		{
+			return;
+		}
+		Vector3 away = m_myTransform.position - position;
+		away.y = 0f;
+		m_myTransform.position = m_goalPosForMoving = InLane(m_myTransform.position + away.normalized);
+	}
+
 	public void AddHpWithItem(int hp)
 	{
 		m_hp = Mathf.Min(m_maxHp, m_hp + hp);

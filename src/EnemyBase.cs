@@ -246,16 +246,20 @@ public abstract class EnemyBase : MonoBehaviour
 			GameData.Instance.AddMissionComplete(MissionType.MidBossKill, 1);
 		}
 
-		float roll = Random.Range(0.0f, 100.0f);
-		for (int i = 0; i < m_dropItemNames.Length; i++)
+		// while lucky the kill rolls twice: each item drops twice as often
+		for (int rolls = GameManager.m_Character.Lucky ? 2 : 1; rolls > 0; rolls--)
 		{
-			roll -= m_dropItemRates[i];
-			if (roll < 0.0f)
+			float roll = Random.Range(0.0f, 100.0f);
+			for (int i = 0; i < m_dropItemNames.Length; i++)
 			{
-				Vector3 pos = m_MyTransForm.position;
-				pos.y = 0.0f;
-				GameManager.Instance.ItemPool.Spawn(m_dropItemNames[i], pos, Quaternion.identity);
-				break;
+				roll -= m_dropItemRates[i];
+				if (roll < 0.0f)
+				{
+					Vector3 pos = m_MyTransForm.position;
+					pos.y = 0.0f;
+					GameManager.Instance.ItemPool.Spawn(m_dropItemNames[i], pos, Quaternion.identity);
+					break;
+				}
 			}
 		}
 	}

@@ -8,19 +8,20 @@ public static partial class Scenes
 	static readonly string[] Drops = { "Gold1", "Gold2", "HP", "PowerUp", "Shield", "Lucky", "Double", "Crazy" };
 	static readonly float[] DropRates = { 40f, 10f, 4f, 3f, 3f, 3f, 3f, 4f };
 
-	// a knock-down's clip: the fall, then the death's clip (if dead) or the stand-up
+	// a knock-down's clip: the fall, then the stand-up; the death's clip, which "death" leads into: the fall, then the death
 	static readonly AnimationEventSpec[] Down =
 	{
 		new AnimationEventSpec("kickdown", 0.4f, "OnMonsterDown"),
-		new AnimationEventSpec("kickdown", 0.8f, "OnDeath"),
 		new AnimationEventSpec("kickdown", 1.2f, "OnStandUp"),
+		new AnimationEventSpec("death", 0.4f, "OnMonsterDown"),
+		new AnimationEventSpec("death", 0.8f, "OnDeath"),
 	};
 
 	static void EnemyPrefabs()
 	{
-		Enemy<SoldierShortRange>("SoldierShortRange", 150f, 30f, 1f, 0.3f, 1.5f, 0.65f, Down,
+		Enemy<SoldierShortRange>("SoldierShortRange", 150f, 30f, 1f, 0.47f, 1.5f, 0.65f, Down,
 			new AnimationEventSpec("attack", 0.3f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
-		Enemy<Hound>("Hound", 120f, 25f, 1f, 0.3f, 2f, 1.05f, Down,
+		Enemy<Hound>("Hound", 120f, 25f, 1f, 0.47f, 2f, 1.05f, Down,
 			new AnimationEventSpec("attack", 0.3f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
 		Set(Enemy<SoldierShooter>("SoldierShooter", 150f, 8f, 1.5f, 2f, 3f, 0.65f, Down), "bulletName", "enemy_bullet");
 		Set(Enemy<SoldierBoom>("SoldierBoom", 100f, 100f, 2f, 0.6f, 1.5f, 0.85f, new[] { Down[0] }),

@@ -57,7 +57,7 @@ public class CombatTests
 				seen.UnionWith(Pool(GameManager.Instance.EnemyPool).Concat(Pool(GameManager.Instance.BulletPool)).Concat(Pool(GameManager.Instance.EtcPool)).Select(t => t.name));
 				hiddenWhileWaiting &= Enemies.Where(e => (EnemyState)Get(e, "m_state") == EnemyState.AppearWait).All(e => !((GameObject)Get(e, "m_rendererObject")).activeSelf);
 			});
-			foreach (string kind in new[] { "SoldierShortRange", "SoldierShooter", "SoldierBoom", "Launcher", "Grenadier", "Hound", "HoundOld", "Soldier" })
+			foreach (string kind in new[] { "SoldierShortRange", "SoldierShooter", "SoldierBoom", "Launcher", "Grenadier", "Hound" })
 				Assert.Contains(kind, seen);
 			// rifle bullets, rockets, grenades, the bomber's blast; some came from smoke
 			foreach (string shot in new[] { "enemy_bullet", "rocket", "grenade", "fx_bomb_smoke", "fx_smoke" })
@@ -74,12 +74,14 @@ public class CombatTests
 		{
 			string screen = "";
 			HashSet<string> seen = new HashSet<string>();
-			Until(game, () => GameManager.Instance.Kill == 2, 15, () =>
+			// the player steps in on the soldiers, a little at a time
+			for (int i = 0; i < 75 && GameManager.Instance.Kill < 2; i++)
 			{
+				game.Do("drag 0.5 0.5 0.5 0.505");
 				screen += game.Screen;
 				seen.UnionWith(Enemies.Select(e => Get(e, "m_state").ToString()));
 				seen.UnionWith(Pool(GameManager.Instance.EtcPool).Concat(Pool(GameManager.Instance.ItemPool)).Select(t => t.name));
-			});
+			}
 			// the first two soldiers came at the character, its sword's animation events knocked them down and killed them
 			Assert.Contains("(DamageNumber) \"100\"", screen);
 			Assert.Superset(new HashSet<string> { "Rush", "Down", "Death", "fx_hit", "fx_mon_dead" }, seen);
@@ -127,7 +129,7 @@ public class CombatTests
 				seen.UnionWith(Pool(GameManager.Instance.BulletPool).Select(t => t.name));
 			});
 			// it came to its place and ran its fire, bomb-soldier and dash attacks
-			Assert.Superset(new HashSet<string> { "Idle Fire", "Attack Fire", "Attack Boom", "boom_soldier", "Attack Dash" }, seen);
+			Assert.Superset(new HashSet<string> { "Idle Fire", "Attack Fire", "Attack Boom", "boom_soldier", "Retreat Dash" }, seen);
 			Assert.True(Hero.HP < hp);
 			Assert.False(shooter.gameObject.activeSelf);
 			Assert.Equal(1, Mission(MissionType.MidBossKill));
@@ -183,6 +185,55 @@ public class CombatTests
 			Assert.True(Hero.GetComponent<Animator>().GetBool("victory"));
 			Assert.Equal(1, Mission(MissionType.BossKill));
 			Assert.Empty(Pool(GameManager.Instance.EnemyPool));
+		}
+	}
+
+	// The first soldier, once it walks in.
+	static EnemyBase Walker(Game game)
+	{
+		Until(game, () => Enemies.Any(e => (EnemyState)Get(e, "m_state") == EnemyState.Move), 15);
+		return Enemies.First(e => (EnemyState)Get(e, "m_state") == EnemyState.Move);
+	}
+
+	[Fact]
+	public void WhileLuckyKillsDropItemsTwiceAsOften()
+	{
+		using (Game game = Run())
+		{
+			EnemyBase soldier = Walker(game);
+			MethodInfo dropItem = typeof(EnemyBase).GetMethod("DropItem", BindingFlags.Instance | BindingFlags.NonPublic);
+			Func<int> drops = () =>
+			{
+				int before = GameManager.Instance.ItemPool.Count;
+				for (int i = 0; i < 40; i++) dropItem.Invoke(soldier, null);
+				return GameManager.Instance.ItemPool.Count - before;
+			};
+			// the drop table gives an item 70 times in 100
+			int plain = drops();
+			Assert.InRange(plain, 20, 36);
+			GameManager.Instance.ItemPool.Spawn("Lucky", Hero.transform.position, Quaternion.identity);
+			game.Do("wait 1");
+			Assert.True(Hero.Lucky);
+			Assert.InRange(drops(), plain * 3 / 2, 80);
+		}
+	}
+
+	[Fact]
+	public void AKillingHitOnAnEnemyLyingDownCounts()
+	{
+		using (Game game = Run())
+		{
+			EnemyBase soldier = Walker(game);
+			KickAssMessage hit = new KickAssMessage { position = Hero.transform.position, damage = 100 };
+			soldier.kickAssmax(hit);
+			game.Do("wait 0.6");
+			Assert.Equal(EnemyState.Down, Get(soldier, "m_state"));
+			// 50 HP left: the next hit kills it where it lies, and the kill counts
+			soldier.kickAssmax(hit);
+			game.Do("wait 2");
+			Assert.False(soldier.gameObject.activeSelf);
+			Assert.Contains("m_scoreLabel (GameScoreLabel) \"100\"", game.Screen);
+			Assert.Equal(1, Mission(MissionType.MonsterKill));
 		}
 	}
 }

@@ -72,6 +72,9 @@ public class ProgressTests
 	{
 		using (Game game = Run((u, c) => { (u.Coin, u.BestScore) = (1000, 10); MeldedorActivity.Account = "acc"; }, hpAdd: -700, attAdd: 400))
 		{
+			// the player steps back and in on the enemies that come at the character, until it falls
+			for (int i = 0; i < 100 && Stage != GameManager.GameStage.Continue; i++)
+				game.Do("drag 0.5 0.5 0.5 0.4", "wait 0.5", "drag 0.5 0.5 0.5 0.6");
 			Dies(game);
 			int score = GameManager.Instance.Score, gold = GameManager.Instance.Gold, kill = GameManager.Instance.Kill;
 			Assert.True(score > 10 && gold > 0);

@@ -201,9 +201,12 @@ namespace UnityEngine
 		readonly List<KeyValuePair<float, AnimationEventSpec>> pending = new List<KeyValuePair<float, AnimationEventSpec>>();
 
 		public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name) h = h * 31 + c; return h; } }
+		// a clip's events belong to it: its cue coming again starts it anew, and "death" leads from any state into the death
+		// clip; what the state left had pending is dropped
 		void Cue(string cue)
 		{
 			Cues.Add(cue);
+			pending.RemoveAll(p => p.Value.Cue == cue || cue == "death");
 			foreach (AnimationEventSpec e in Events.Where(e => e.Cue == cue)) pending.Add(new KeyValuePair<float, AnimationEventSpec>(Time.time + e.Delay, e));
 			if (pending.Count > 0 && gameObject.GetComponent<AnimatorEventRunner>() == null) gameObject.AddComponent<AnimatorEventRunner>().animator = this;
 		}
@@ -218,7 +221,7 @@ namespace UnityEngine
 		public void SetTrigger(string n) { parameters[n] = true; Cue(n); }
 		public void SetTrigger(int id) { SetTrigger(Name(id)); }
 		public void ResetTrigger(string n) { parameters[n] = false; }
-		public void SetBool(string n, bool v) { parameters[n] = v; if (v) Cue(n); }
+		public void SetBool(string n, bool v) { if (v && !GetBool(n)) Cue(n); parameters[n] = v; }
 		public void SetBool(int id, bool v) { SetBool(Name(id), v); }
 		public bool GetBool(string n) { object v; return parameters.TryGetValue(n, out v) && (bool)v; }
 		public void SetInteger(string n, int v) { parameters[n] = v; Cue(n + "=" + v); }
