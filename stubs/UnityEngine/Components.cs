@@ -131,9 +131,12 @@ namespace UnityEngine
 		public readonly List<string> Cues = new List<string>();
 		readonly List<KeyValuePair<float, AnimationEventSpec>> pending = new List<KeyValuePair<float, AnimationEventSpec>>();
 
+		// a clip's events belong to it: its cue coming again starts it anew, and "death" leads from any state into the death
+		// clip; what the state left had pending is dropped
 		void Cue(string cue)
 		{
 			Cues.Add(cue);
+			pending.RemoveAll(p => p.Value.Cue == cue || cue == "death");
 			foreach (AnimationEventSpec e in Events.Where(e => e.Cue == cue)) pending.Add(new KeyValuePair<float, AnimationEventSpec>(Time.time + e.Delay, e));
 			if (pending.Count > 0 && gameObject.GetComponent<AnimatorEventRunner>() == null) gameObject.AddComponent<AnimatorEventRunner>().animator = this;
 		}
@@ -146,7 +149,7 @@ namespace UnityEngine
 			}
 		}
 		public void SetTrigger(string n) { parameters[n] = true; Cue(n); }
-		public void SetBool(string n, bool v) { parameters[n] = v; if (v) Cue(n); }
+		public void SetBool(string n, bool v) { if (v && !GetBool(n)) Cue(n); parameters[n] = v; }
 		public bool GetBool(string n) { object v; return parameters.TryGetValue(n, out v) && (bool)v; }
 		public void SetInteger(string n, int v) { parameters[n] = v; Cue(n + "=" + v); }
 		// an Animator whose object goes inactive starts again from its defaults, its clips' events dropped (as in Unity)
