@@ -122,7 +122,7 @@ public class CombatTests
 			Assert.InRange(MapManager.Instance.Distance, 60f, 63f);
 			HashSet<string> seen = new HashSet<string>();
 			int hp = Hero.HP;
-			Until(game, () => GameManager.Instance.MidBossCount == 0, 100, () =>
+			Until(game, () => Mission(MissionType.MidBossKill) == 1, 100, () =>
 			{
 				seen.Add(Get(shooter, "m_state") + " " + Get(shooter, "m_attackKind"));
 				seen.UnionWith(Pool(GameManager.Instance.BulletPool).Select(t => t.name));

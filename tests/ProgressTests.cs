@@ -54,7 +54,7 @@ public class ProgressTests
 			Assert.Equal(distance, MapManager.Instance.Distance);
 			Assert.Contains("m_continuePopup/m_costLabel \"10\"", game.Screen);
 			Assert.Contains("m_continuePopup/m_rubyLabel \"25\"", game.Screen);
-			game.Do("click GameContinuePopup.OnContinue", "wait 0.5");
+			game.Do("click GameContinuePopup.OnContinue");
 			Assert.Equal(GameManager.GameStage.Game, Stage);
 			Assert.Equal(CharacterState.Normal, Hero.CharState);
 			Assert.Equal(Hero.MaxHP, Hero.HP);
@@ -73,9 +73,6 @@ public class ProgressTests
 	{
 		using (Game game = Run((u, c) => { (u.Coin, u.BestScore) = (1000, 10); MeldedorActivity.Account = "acc"; }, hpAdd: -700, attAdd: 400))
 		{
-			// the player steps back and in on the enemies that come at the character, until it falls
-			for (int i = 0; i < 100 && Stage != GameManager.GameStage.Continue; i++)
-				game.Do("drag 0.5 0.5 0.5 0.4", "wait 0.5", "drag 0.5 0.5 0.5 0.6");
 			Dies(game);
 			int score = GameManager.Instance.Score, gold = int.Parse(Regex.Match(game.Screen, "m_goldLabel \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
 			Assert.True(score > 10 && gold > 0);

@@ -76,7 +76,7 @@ namespace GameServer
             }
             else if (guest == "0") u = store.NewUser(s);
             else u = store.ByGuest(guest) ?? throw Fail(3, $"no guest {guest}");
-            if (u.Blocked || s.BlockedUsers.Contains(u.Id)) throw Fail(-10, $"user {u.Id} is blocked");
+            if (u.Blocked) throw Fail(-10, $"user {u.Id} is blocked");
             u.Identifier = r.Dec("identifier");
             u.Language = r.Plain("language");
             int zepeNo = u.ZepeId == null ? 0 : int.TryParse(u.ZepeId, out int z) && z != 0 ? z : u.Id;
@@ -132,7 +132,7 @@ namespace GameServer
         JsonObject KeepLive(Req r)
         {
             var u = r.User;
-            if (u.Blocked || s.BlockedUsers.Contains(u.Id)) throw Fail(-10, $"user {u.Id} is blocked");
+            if (u.Blocked) throw Fail(-10, $"user {u.Id} is blocked");
             if (u.Identifier != null && r.Dec("identifier") != u.Identifier) throw Fail(-15, "logged in on another device");
             return Ok();
         }
