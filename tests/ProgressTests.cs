@@ -199,7 +199,7 @@ public class ProgressTests
 			Assert.Equal(1, GameManager.Instance.MidBossCount);
 			game.Do("wait 0.5", "click NPCDialog.OnNext", "wait 0.5");
 			Assert.False(DialogEventManager.Instance.IsEventText);
-			Assert.Equal("1", PlayerPrefs.GetString("DialogEvent"));
+			Assert.Equal("1", PlayerPrefs.GetString("DialogEvent", ""));
 			// the stage's first mid-boss again: seen, no dialog
 			DialogEventManager.Instance.CheckDialogEventWithMidBoss(1, 1);
 			Assert.False(DialogEventManager.Instance.IsEventText);

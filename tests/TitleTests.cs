@@ -238,7 +238,7 @@ public class TitleTests
 			PlayerPrefs.SetString("GuestNumber", "999");
 			game.Do("tap", "wait 1");
 			Assert.True(Game.Find<Title>().touchScreen.gameObject.activeInHierarchy);
-			Assert.False(PlayerPrefs.HasKey("GuestNumber"));
+			Assert.Equal("forgotten", PlayerPrefs.GetString("GuestNumber", "forgotten"));
 			Assert.Equal("Title", Application.loadedLevelName);
 		}
 	}

@@ -129,9 +129,7 @@ namespace UnityEngine
 		public static void SetInt(string key, int v) { Set(key, v.ToString()); }
 		public static void SetString(string key, string v) { Set(key, v ?? ""); }
 		public static int GetInt(string key, int def) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : def; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string def) { string v; return Values.TryGetValue(key, out v) ? v : def; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 	}
 
