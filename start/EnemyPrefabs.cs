@@ -19,10 +19,11 @@ public static partial class Scenes
 
 	static void EnemyPrefabs()
 	{
+		// the melee ones reach as far as the hero's sword (0.42) and their blow lands (0.1 s) before its swing does (0.15 s)
 		Enemy<SoldierShortRange>("SoldierShortRange", 150f, 30f, 1f, 0.42f, 1.5f, 0.65f, Down,
-			new AnimationEventSpec("attack", 0.3f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
+			new AnimationEventSpec("attack", 0.1f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
 		Enemy<Hound>("Hound", 120f, 25f, 1f, 0.42f, 2f, 1.05f, Down,
-			new AnimationEventSpec("attack", 0.3f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
+			new AnimationEventSpec("attack", 0.1f, "OnAttack"), new AnimationEventSpec("attack", 0.6f, "OnAttackEnd"));
 		Set(Enemy<SoldierShooter>("SoldierShooter", 150f, 8f, 1.5f, 2f, 3f, 0.65f, Down), "bulletName", "enemy_bullet");
 		Set(Enemy<SoldierBoom>("SoldierBoom", 100f, 100f, 2f, 0.6f, 1.5f, 0.85f, new[] { Down[0] }),
 			"m_AIKind", 2, "m_boomRange", 0.5f);
