@@ -77,6 +77,6 @@ public class DamageNumber : MonoBehaviour
         vScreen.y += fAlpha * m_UpDistance;
         m_myTransform.localPosition = vScreen;
 
-        m_Label.alpha = fAlpha;
+        m_Label.alpha = 1.0f - fAlpha;
     }
 }

@@ -191,8 +191,8 @@ public abstract class EnemyBase : MonoBehaviour
 		}
 	}
 
-	// The enemies that called Disappear in their Update (the boss warning, m_bDisappear) leave at the end of the frame, and
-	// so do those the map took past the field's edge.
+	// Under the boss warning (or m_bDisappear) Disappear takes an enemy off the field; those it left (still hidden, or passed
+	// by) leave at the end of the frame, and so do those the map took past the field's edge.
 	void LateUpdate()
 	{
 		if (m_bDisappear || GameManager.Instance.BossWarnning && !m_animator.GetBool("death")

@@ -430,6 +430,7 @@ public class Grenadier : EnemyBase {
 		toPlayerVec.y = 0;
 		
 		if( GameManager.m_Character.GetMoveMaxZ() -0.8f > m_MyTransForm.position.z ) {
+			m_reteatPos.z = GameManager.m_Character.GetMoveMaxZ() -0.8f;
 			this.ChangeState (EnemyState.Retreat);
 			return;
 		}
@@ -448,6 +449,7 @@ public class Grenadier : EnemyBase {
 				
 				m_attackTime = 0.0f;
 				m_attacking = true;
+				m_BulletCount = 0;
 				m_animator.SetBool ("attack", true);
 				
 				int nNextSide = m_BulletCount % 2;
@@ -795,6 +797,7 @@ public class Grenadier : EnemyBase {
 			effectPosition.y = -0.3f;
 			Transform death = GameManager.Instance.EtcPool.Spawn("fx_mon_dead",effectPosition,Quaternion.Euler(new Vector3(-90,0,0)));
 			AudioManager.EffectAudioPlay("effect_explosion_normal_02",0);
+			GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
 		}
 	}
 }

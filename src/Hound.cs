@@ -719,6 +719,7 @@ public class Hound : EnemyBase
 			pos.y = -0.3f;
 			Transform etcObj = GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90, 0, 0)));
 			AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
+			GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
 		}
 	}
 

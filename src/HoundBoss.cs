@@ -292,11 +292,13 @@ public class HoundBoss : EnemyBase
         if (m_state == EnemyState.Bounce || m_state == EnemyState.Death || m_state == EnemyState.Down || m_state == EnemyState.Damage)
             return;
         ChangeState(EnemyState.Floating);
+        Damage(damage);
         
         Vector3 pos = m_MyTransForm.position;
         pos.y += 0.1f;
         pos = m_MyTransForm.position;
         pos.y += 0.3f;// 좀더 공중으로
+        m_MyTransForm.position = pos;
     }
 
     public void kickAss(KickAssMessage kickAssMessage)

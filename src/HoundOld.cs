@@ -229,7 +229,7 @@ public class HoundOld : EnemyBase
             Vector3 pos = m_MyTransForm.position;
             Vector3 movePos = m_AttackPos - pos;
             Vector3 toMove = Vector3.zero;
-            toMove = movePos.normalized * m_AttackSpeed;
+            toMove = movePos.normalized * m_AttackSpeed * Time.deltaTime;
             pos = pos + toMove;
             Vector3 remain = m_AttackPos - pos;
             if (movePos.normalized != remain.normalized)
@@ -250,7 +250,7 @@ public class HoundOld : EnemyBase
             Vector3 pos = m_MyTransForm.position;
             Vector3 movePos = m_AttackReturnPos - pos;
             Vector3 toMove = Vector3.zero;
-            toMove = movePos.normalized * m_AttackSpeed;
+            toMove = movePos.normalized * m_AttackSpeed * Time.deltaTime;
             pos = pos + toMove;
             Vector3 remain = m_AttackReturnPos - pos;
             if (movePos.normalized != remain.normalized)
@@ -292,6 +292,10 @@ public class HoundOld : EnemyBase
         toMove.z -= MapManager.Speed;
         m_rb.velocity = toMove;
         Vector3 lookAt = m_playerTransForm.position - m_MyTransForm.position;
+        if (lookAt.magnitude <= m_distanceOfView)
+        {
+            ChangeState(EnemyState.Rush);
+        }
 	}
     private void SetAttackPosition()
     {
@@ -410,6 +414,7 @@ public class HoundOld : EnemyBase
 
         Vector3 pos = transform.position;
         pos.y += 0.1f;// 좀더 공중으로
+        transform.position = pos;
     }
 
     public void kickAss(KickAssMessage kickAssMessage)

@@ -404,6 +404,7 @@ public class Launcher : EnemyBase
 
         if ((GameManager.m_Character.GetMoveMaxZ() - 0.8f) > m_MyTransForm.position.z)
         {
+            m_attackPos.z = GameManager.m_Character.GetMoveMaxZ() - 0.8f;
             ChangeState(EnemyState.Retreat);
             return;
         }
@@ -807,6 +808,7 @@ public class Launcher : EnemyBase
              Quaternion.Euler(new Vector3(-90, 0, 0)));
 
             AudioManager.EffectAudioPlay("effect_explosion_normal_02");
+            GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
         }
     }
 

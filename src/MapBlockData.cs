@@ -50,7 +50,7 @@ public class MapBlockData
 			{ 
 				int id			= int.Parse (dataLines[i][0]);
 				int blockType	= int.Parse (dataLines[i][1]);
-				float distance	= float.Parse (dataLines[i][2]);
+				float distance	= float.Parse (dataLines[i][2], System.Globalization.CultureInfo.InvariantCulture);
 				string prefapName = dataLines[i][3];
 
 				BlockData blockData = new BlockData();

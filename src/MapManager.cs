@@ -94,9 +94,9 @@ public class MapManager : MonoBehaviour
 
     protected void OnDestroy()
     {
-        pool.DespawnAll();
         if (instance != null && instance == this)
         {
+            pool.DespawnAll();
             instance = null;
         }
     }
@@ -291,7 +291,7 @@ public class MapManager : MonoBehaviour
         {
 
 			newPrefapName = GetBlockPrefapName(cagoMapBlock);
-			while(beforePrefapName != null && string.Compare(newPrefapName,beforePrefapName) == 0)
+			while(beforePrefapName != null && cagoMapBlock.Length > 1 && string.Compare(newPrefapName,beforePrefapName) == 0)
 			{
 				newPrefapName = GetBlockPrefapName(cagoMapBlock);
 			}
@@ -302,7 +302,7 @@ public class MapManager : MonoBehaviour
         {
 			
 			newPrefapName = GetBlockPrefapName(townMapBlock);
-			while(beforePrefapName != null && string.Compare(newPrefapName,beforePrefapName) == 0)
+			while(beforePrefapName != null && townMapBlock.Length > 1 && string.Compare(newPrefapName,beforePrefapName) == 0)
 			{
 				newPrefapName = GetBlockPrefapName(townMapBlock);
 			}
@@ -312,7 +312,7 @@ public class MapManager : MonoBehaviour
         {
 			
 			newPrefapName = GetBlockPrefapName(desertMapBlock);
-			while(beforePrefapName != null && string.Compare(newPrefapName,beforePrefapName) == 0)
+			while(beforePrefapName != null && desertMapBlock.Length > 1 && string.Compare(newPrefapName,beforePrefapName) == 0)
 			{
 				newPrefapName = GetBlockPrefapName(desertMapBlock);
 			}

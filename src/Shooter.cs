@@ -1112,6 +1112,7 @@ public class Shooter : EnemyBase
         }
 
         GameManager.Instance.MidBossCount = GameManager.Instance.MidBossCount - 1;
+        GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
 
     }
 

@@ -237,6 +237,11 @@ public sealed class Soldier : EnemyBase
         m_rb.velocity = v;
         var dirToPlayer = m_playerTransForm.position - m_MyTransForm.position;
         m_MyTransForm.rotation = Quaternion.LookRotation(dirToPlayer);
+        m_AttackWaitTime -= Time.deltaTime;
+        if (m_AttackWaitTime <= 0f)
+        {
+            Attack();
+        }
     }
     private void UpdateIdle()
     {
@@ -269,6 +274,8 @@ public sealed class Soldier : EnemyBase
             return;
         }
         var lookRot = Quaternion.LookRotation(m_MyTransForm.forward);
+        Transform bullet = GameManager.Instance.BulletPool.Spawn(bulletName, muzzlePoint.position, lookRot);
+        bullet.SendMessage("SetDamageValue", m_attackDamage, SendMessageOptions.DontRequireReceiver);
 
         float effectVol = 0;
 

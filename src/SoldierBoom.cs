@@ -846,6 +846,7 @@ public class SoldierBoom : EnemyBase
 			pos.y = -0.3f;
 			Transform child = GameManager.Instance.EtcPool.Spawn ("fx_mon_dead",pos,Quaternion.Euler (new Vector3 (-90.0f, 0, 0)));
 			AudioManager.EffectAudioPlay("effect_explosion_normal_02");
+			GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
 		}
 	}
 

@@ -625,6 +625,7 @@ public class SoldierShooter : EnemyBase {
 		Transform fxDeath =  GameManager.Instance.EtcPool.Spawn ("fx_mon_dead", disPos, Quaternion.Euler (new Vector3 (-90.0f, 0, 0)));
 
 		AudioManager.EffectAudioPlay ("effect_explosion_normal_02");
+		GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
 	}
 
 	public override void oneKick(int damage){

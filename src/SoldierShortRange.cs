@@ -861,6 +861,7 @@ public class SoldierShortRange : EnemyBase
             pos.y = -0.3f;
             Transform t = (Transform)GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90f, 0, 0)));
             AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
+            GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
         }
     }
 

@@ -26,7 +26,7 @@ public class StageBossData
             for (int i = 1; i < lines.Length; ++i) {
                 int iLevel = int.Parse(lines[i][0]);
                 int iBossLevel = int.Parse(lines[i][1]);
-                float fDistance = float.Parse(lines[i][2]);
+                float fDistance = float.Parse(lines[i][2], System.Globalization.CultureInfo.InvariantCulture);
                 
                 BossData kData = new BossData(iLevel, iBossLevel, fDistance);
                 m_StageBossDataHash[iLevel] = kData;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 // The field enemies of each stage: at which run distance each comes out, where, how it appears, its level and path.
 public class StageEnemyData
@@ -35,12 +36,12 @@ public class StageEnemyData
 			string[] c = lines[i];
 			SpawnData data = new SpawnData();
 			data.m_iStageLevel = int.Parse(c[0]);
-			data.m_fDistance = float.Parse(c[1]);
+			data.m_fDistance = float.Parse(c[1], CultureInfo.InvariantCulture);
 			data.m_prefapName = c[2];
-			data.m_position = new Vector3(float.Parse(c[3]), 0.0f, float.Parse(c[4]));
-			data.m_angle = float.Parse(c[5]);
-			data.m_basePosition = new Vector3(float.Parse(c[6]), 0.0f, float.Parse(c[7]));
-			data.m_appearZ = float.Parse(c[8]);
+			data.m_position = new Vector3(float.Parse(c[3], CultureInfo.InvariantCulture), 0.0f, float.Parse(c[4], CultureInfo.InvariantCulture));
+			data.m_angle = float.Parse(c[5], CultureInfo.InvariantCulture);
+			data.m_basePosition = new Vector3(float.Parse(c[6], CultureInfo.InvariantCulture), 0.0f, float.Parse(c[7], CultureInfo.InvariantCulture));
+			data.m_appearZ = float.Parse(c[8], CultureInfo.InvariantCulture);
 			data.m_appearKind = int.Parse(c[9]);
 			data.m_appearChar = c[10] == "1";
 			data.m_level = int.Parse(c[11]);

@@ -38,7 +38,7 @@ public class StageLevelData
 			{
 				m_levelDatas[stage] = data = new LevelData();
 			}
-			data.m_distances.Add(float.Parse(lines[i][1]));
+			data.m_distances.Add(float.Parse(lines[i][1], System.Globalization.CultureInfo.InvariantCulture));
 			data.m_types.Add((NormalMapType)int.Parse(lines[i][2]));
 			m_lastLevel = Mathf.Max(m_lastLevel, stage);
 		}

@@ -33,7 +33,7 @@ public class StageMidBossData
 		string[][] lines = CsvParser2.Parse(GameData.Instance.AES_decrypt(csv));
 		for (int i = 1; i < lines.Length; ++i)
 		{
-			m_datas.Add(new MidBossData(int.Parse(lines[i][0]), float.Parse(lines[i][1]), lines[i][2], int.Parse(lines[i][3])));
+			m_datas.Add(new MidBossData(int.Parse(lines[i][0]), float.Parse(lines[i][1], System.Globalization.CultureInfo.InvariantCulture), lines[i][2], int.Parse(lines[i][3])));
 		}
 	}
 

@@ -337,16 +337,16 @@ public sealed class Tarantula : Character
 		}
 		else if(m_activeSkillIndex == 1) // 낙랑회선격
 		{
-			m_attackActiveSkill = m_attackNormal * (20 + m_activeSkillLevel) / 10.0f;
-            m_distanceOfActiveSkill = m_distanceOfNormalAttack;
+			m_attackActiveSkill = m_attackNormal * 10 * (40 + m_activeSkillLevel) / 40.0f;
+            m_distanceOfActiveSkill = m_distanceOfNormalAttack * 2;
 		}
 		else if(m_activeSkillIndex == 2) // 난무탄교
 		{
-			m_activeSkillGunAttack = m_attackNormal * 0.5f * (20 + m_activeSkillLevel) / 10.0f;
+			m_activeSkillGunAttack = m_attackNormal * 0.5f * (40 + m_activeSkillLevel) / 20.0f;
 		}
 		else if(m_activeSkillIndex == 3) // 흑요어교
 		{
-			m_activeSkillGunAttack = m_attackNormal * 0.5f * (20 + m_activeSkillLevel) / 10.0f;
+			m_activeSkillGunAttack = m_attackNormal * (40 + m_activeSkillLevel) / (40.0f * 3.0f / 4.0f);
 		}
 	}
 
@@ -494,7 +494,8 @@ public sealed class Tarantula : Character
 		for(int i =0; i < GameManager.Instance.EnemyPool.Count; i++)
 		{
 			Transform enemyTf = GameManager.Instance.EnemyPool[i];
-			if(IsPossibleAttack(enemyTf.gameObject))
+			EnemyBase enemyBase = enemyTf.gameObject.GetComponent<EnemyBase>();
+			if(IsPossibleAttack(enemyTf.gameObject) && !(enemyBase && enemyBase.isBombUnit()))
 			{
 				isAttack = true;
 				break;

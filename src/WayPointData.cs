@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 // The way-point paths of the field enemies: one row per point (path id, x, z), in walking order.
 public class WayPointData
@@ -22,7 +23,7 @@ public class WayPointData
 			{
 				points[id] = new List<Vector3>();
 			}
-			points[id].Add(new Vector3(float.Parse(lines[i][1]), 0.0f, float.Parse(lines[i][2])));
+			points[id].Add(new Vector3(float.Parse(lines[i][1], CultureInfo.InvariantCulture), 0.0f, float.Parse(lines[i][2], CultureInfo.InvariantCulture)));
 		}
 
 		foreach (KeyValuePair<int, List<Vector3>> path in points)

@@ -2,6 +2,7 @@
 // send (AnimationEventSpec: cue, delay, message), the map blocks of the block table, the pickups, the effects, the
 // character's bullets, the HUD's damage number and mission row.
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -15,7 +16,7 @@ public static partial class Scenes
 		{
 			MapBlock block = RunPrefab<MapBlock>(b[3]);
 			Field(block, "m_type").SetValue(block, (NormalMapType)int.Parse(b[1]));
-			Field(block, "m_distance").SetValue(block, float.Parse(b[2]));
+			Field(block, "m_distance").SetValue(block, float.Parse(b[2], CultureInfo.InvariantCulture));
 			Inspector.AddComponent<MeshRenderer>(Object(block, "m_renderObject"));
 		}
 		RunPrefab<Transform>("bossground_sky");

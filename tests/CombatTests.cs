@@ -1,6 +1,7 @@
 // Enemies, the mid-boss and the boss: the stage's waves, hitting and being hit, the mid-boss, the boss fight.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -47,15 +48,33 @@ public class CombatTests
 	[Fact]
 	public void TheStagesWavesComeOutAppearFightAndLeave()
 	{
+		// on a phone that writes 1,5 for 1.5 the tables read the same
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Waves();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	static void Waves()
+	{
 		using (Game game = Run(5000))
 		{
 			HashSet<string> seen = new HashSet<string>();
-			bool hiddenWhileWaiting = true;
+			bool hiddenWhileWaiting = true, inTheLanes = true;
 			game.Do("drag 0.5 0.3 0.5 0.9");
 			Until(game, () => MapManager.Instance.Distance > 56f, 40, () =>
 			{
 				seen.UnionWith(Pool(GameManager.Instance.EnemyPool).Concat(Pool(GameManager.Instance.BulletPool)).Concat(Pool(GameManager.Instance.EtcPool)).Select(t => t.name));
-				hiddenWhileWaiting &= Enemies.Where(e => (EnemyState)Get(e, "m_state") == EnemyState.AppearWait).All(e => !((GameObject)Get(e, "m_rendererObject")).activeSelf);
+				IEnumerable<EnemyBase> waiting = Enemies.Where(e => (EnemyState)Get(e, "m_state") == EnemyState.AppearWait);
+				hiddenWhileWaiting &= waiting.All(e => !((GameObject)Get(e, "m_rendererObject")).activeSelf);
+				// each waits at its place in the table: the lanes are 1.4 to either side
+				inTheLanes &= waiting.All(e => Mathf.Abs(e.transform.position.x) <= 1.4f);
 			});
 			foreach (string kind in new[] { "SoldierShortRange", "SoldierShooter", "SoldierBoom", "Launcher", "Grenadier", "Hound" })
 				Assert.Contains(kind, seen);
@@ -63,6 +82,7 @@ public class CombatTests
 			foreach (string shot in new[] { "enemy_bullet", "rocket", "grenade", "fx_bomb_smoke", "fx_smoke" })
 				Assert.Contains(shot, seen);
 			Assert.True(hiddenWhileWaiting);
+			Assert.True(inTheLanes);
 			Assert.DoesNotContain(Enemies, e => e.transform.position.z < -1f);
 		}
 	}

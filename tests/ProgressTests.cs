@@ -120,10 +120,14 @@ public class ProgressTests
 		}
 	}
 
-	[Fact]
-	public void KillsGiveExpTimesTheEventUpToALevelUpWithSkillPointsAndTheSkillsNewDamage()
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	[InlineData(3)]
+	[InlineData(4)]
+	public void KillsGiveExpTimesTheEventUpToALevelUpWithSkillPointsAndTheSkillsNewDamage(int skill)
 	{
-		using (Game game = Run((u, c) => (c.Exp, c.Skill, c.SkillLevel1) = (95, 1, 1), attAdd: 200))
+		using (Game game = Run((u, c) => (c.Exp, c.Skill, c.SkillLevel1, c.SkillLevel2, c.SkillLevel3, c.SkillLevel4) = (95, skill, 1, 1, 1, 1), attAdd: 200))
 		{
 			Func<int> kills = () => GameData.Instance.GetOnGoingMission().Cast<MissionData.OnGoingMission>().First(m => m.type == MissionType.MonsterKill).value;
 			Until(game, () => kills() > 0, 30);
@@ -133,8 +137,12 @@ public class ProgressTests
 			Assert.Contains("m_levelUp/m_HPUpLabel \"+50\"", game.Screen);
 			Assert.Contains("m_levelUp/m_AttUpLable \"+5\"", game.Screen);
 			Assert.Equal(1050, Hero.MaxHP);
-			// Tarantula's skill 1: attack x (20 + level) / 10, from the new attack
-			Assert.Equal((100f + 5 + 200) * 21 / 10, (float)Get(Hero, "m_attackActiveSkill"), 3);
+			// Tarantula's skill, from the new attack as at the run's start: 1: attack x (20 + level) / 10; 2: attack x 10 x
+			// (40 + level) / 40 at twice the sword's reach; 3: each shot attack / 2 x (40 + level) / 20; 4: attack x (40 + level) / 30
+			float attack = 100f + 5 + 200;
+			float[] damage = { attack * 21 / 10, attack * 10 * 41 / 40, attack * 0.5f * 41 / 20, attack * 41 / 30 };
+			Assert.Equal(damage[skill - 1], (float)Get(Hero, skill <= 2 ? "m_attackActiveSkill" : "m_activeSkillGunAttack"), 3);
+			if (skill == 2) Assert.Equal(0.6f, (float)Get(Hero, "m_distanceOfActiveSkill"), 3);
 			game.Do("wait 2.5");
 			Assert.Equal((1, 1), (User(game).Characters[0].SkillPoint, GameData.GetCharacterData(0).skillPoint));
 			Assert.DoesNotContain("m_levelUp/", game.Screen);

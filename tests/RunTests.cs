@@ -1,7 +1,10 @@
 // A run: tap to play from the lobby, the scrolling map, moving, pickups and the drone, skills and Fever, the
 // in-game messages; the new player's way from the lobby into the first run.
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -65,6 +68,28 @@ public class RunTests
 			for (int i = 0; i < 200 && !GameManager.Instance.BossWarnning; i++) game.Do("wait 1");
 			Assert.InRange(MapManager.Instance.Distance, 300f, 302f);
 			Assert.Contains("(DealyDisappearUI)", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void AThemeOfOneBlockLaysThatBlockAgainAndAgain()
+	{
+		// the block table with one block a theme
+		string root = Resources.Root, dir = Directory.CreateTempSubdirectory().FullName;
+		foreach (string f in Directory.GetFiles(root)) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+		File.WriteAllLines(Path.Combine(dir, "MapBlockData.txt"), File.ReadAllLines(Path.Combine(root, "MapBlockData.txt")).Where(l => !l.Contains("Block 2")));
+		Resources.Root = dir;
+		try
+		{
+			Game game = null;
+			Assert.True(Task.Run(() => game = Run(hpAdd: 20000).Do("drag 0.5 0.3 0.5 0.9", "wait 5")).Wait(TimeSpan.FromSeconds(60)));
+			using (game)
+				Assert.Equal(new[] { "Cago Block 1" }, Spawned(MapManager.Instance.Pool).Distinct());
+		}
+		finally
+		{
+			Resources.Root = root;
+			Directory.Delete(dir, true);
 		}
 	}
 
