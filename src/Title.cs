@@ -405,6 +405,7 @@ public class Title : MonoBehaviour
 
 			}catch(JsonException e)
 			{
+				ChangeState(TitleState.Nothing);
 				Debug.Log(e.ToString());
 				Debug.Log("TitelError : " + www.text);
 			}

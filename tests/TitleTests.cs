@@ -1,6 +1,11 @@
 // The title screen: the start, tap to start, maintenance, sign-in and the login chain, the user name, the exit dialog
 // and the notices.
+using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -240,6 +245,46 @@ public class TitleTests
 			Assert.True(Game.Find<Title>().touchScreen.gameObject.activeInHierarchy);
 			Assert.Equal("forgotten", PlayerPrefs.GetString("GuestNumber", "forgotten"));
 			Assert.Equal("Title", Application.loadedLevelName);
+		}
+	}
+
+	// A proxy where the game server's address answers a web host's page; the maintenance check answers as usual.
+	static HttpListener WebPage()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		HttpListener web = new HttpListener();
+		web.Prefixes.Add("http://*:" + port + "/");
+		web.Start();
+		Task.Run(() =>
+		{
+			while (web.IsListening)
+			{
+				HttpListenerContext c = web.GetContext();
+				byte[] page = Encoding.UTF8.GetBytes(c.Request.Url.Host == "check.maintenance.example" ? " {\"code\":\"1\"}" : "<html>It works!</html>");
+				c.Response.OutputStream.Write(page, 0, page.Length);
+				c.Response.Close();
+			}
+		});
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
+		return web;
+	}
+
+	[Fact]
+	public void ALoginAnswerThatIsNotJsonReturnsToTheTitleAndTheNextTapLogsIn()
+	{
+		using (Game game = new Game())
+		using (HttpListener web = WebPage())
+		{
+			Title title = Game.Find<Title>();
+			game.Do("tap", "wait 1");
+			Assert.True(title.touchScreen.gameObject.activeInHierarchy);
+			Assert.False(title.StateLabel.gameObject.activeInHierarchy);
+			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + game.Server.Port);
+			game.Do("tap", "wait 1");
+			Assert.Single(game.Server.Store.Users);
 		}
 	}
 

@@ -124,7 +124,8 @@ namespace UnityEngine
 				if (y is IEnumerator && !(y is WWW)) { stack.Push((IEnumerator)y); continue; }
 				waiting = y;
 				if (y is WaitForSeconds) { waitUntil = Time.time + ((WaitForSeconds)y).seconds; return; }
-				if (!(y is Coroutine || y is WWW || y is AsyncOperation)) { waiting = Host.NextFrame; return; }
+				if (y is WWW) return;   // its answer is read at a later step, after the code that started the request has gone on
+				if (!(y is Coroutine || y is AsyncOperation)) { waiting = Host.NextFrame; return; }
 			}
 		}
 		internal bool FrameWait { get { return ReferenceEquals(waiting, Host.NextFrame); } }
