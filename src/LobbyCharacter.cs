@@ -146,7 +146,7 @@ public class LobbyCharacter : MonoBehaviour
     {
         if (knifeObject.Length == 0) return;
 
-        gunObject.SetActive(false);
+        if (gunObject != null) gunObject.SetActive(false);
 
         for (int i = 0; i < knifeObject.LongLength; i++)
         {

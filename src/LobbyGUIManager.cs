@@ -1122,7 +1122,7 @@ public void OnReenlistPopup(){
 	#region Slider	
 	void MoveSlider (bool now = false)
 	{
-		int roundValue = (int)sliderValue;
+		int roundValue = Mathf.RoundToInt(sliderValue);
 		for(int i = 0; i < characterLobbyCharacter.Length; i++) {
 			float x = 0f;
 			float z = 0f;
@@ -1148,7 +1148,7 @@ public void OnReenlistPopup(){
 				characterLobbyCharacter[i].localPosition = new Vector3(x, y, z-5f);
 				characterLobbyCharacter[i].eulerAngles = new Vector3(eular.x, rot, z);
 			} else {
-				characterLobbyCharacter[i].localPosition = Vector3.Lerp(characterLobbyCharacter[i].position, new Vector3(x, y, z-5f), 3f * Time.deltaTime);
+				characterLobbyCharacter[i].localPosition = Vector3.Lerp(characterLobbyCharacter[i].localPosition, new Vector3(x, y, z-5f), 3f * Time.deltaTime);
 				characterLobbyCharacter[i].eulerAngles = Vector3.Lerp(characterLobbyCharacter[i].eulerAngles, new Vector3(eular.x, rot, z), 3f * Time.deltaTime);
 			}
 			

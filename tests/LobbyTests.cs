@@ -2,6 +2,7 @@
 // the account, events and notices, keep-alive.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -144,6 +145,35 @@ public class LobbyTests
 			game.Do("key Escape");
 			Assert.False(Shown("character0"));
 			Assert.True(Shown("mainLobby"));
+		}
+	}
+
+	[Fact]
+	public void TheCarouselPlacesTheHeroesOnTheirStandWhereverItStands()
+	{
+		using (Game game = new Game())
+		{
+			game.Veteran();
+			game.Login();
+			Named<Transform>("LobbyCharacters").position = new Vector3(1, 2, 10);
+			game.Do("click LobbyGUIManager.OnCharacter", "drag 0.8 0.5 0.2 0.5", "wait 3");
+			Assert.True(Math.Abs(Named<Transform>("characterLobbyCharacter1").localPosition.z + 5f) < 0.01f);
+		}
+	}
+
+	[Fact]
+	public void ALobbyCharacterWithKnivesButNoGunGoesOnActing()
+	{
+		using (Game game = new Game())
+		{
+			game.Veteran();
+			game.Login();
+			LobbyCharacter hero = Named<LobbyCharacter>("characterLobbyCharacter0");
+			typeof(LobbyCharacter).GetField("gunObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hero, null);
+			Animator animator = hero.GetComponent<Animator>();
+			animator.Cues.Clear();
+			game.Do("wait 5");
+			Assert.Contains(animator.Cues, c => c.StartsWith("act"));
 		}
 	}
 
