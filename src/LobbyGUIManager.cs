@@ -1317,11 +1317,11 @@ public void OnReenlistPopup(){
 	public void ShowMail(System.Collections.ArrayList mailList)
 	{
 		EnableTouchBlockPanel(false);
-		m_lobbyMailPanel.SetMails(mailList);
 		
 		main = false;
 		mainLobby.SetActive(false);
 		mail.SetActive(true);
+		m_lobbyMailPanel.SetMails(mailList);
 		
 	}
 

@@ -35,8 +35,8 @@ public class LobbyMailPanel : MonoBehaviour
 			go.transform.localScale = new Vector3(1f, 1f, 1f);
 			var li = go.GetComponent<LobbyMail>();
 			var tossData = (LobbyMail.MailData)mailList[i];
-			li.SetData(tossData);
 			m_LobbyMailList.Add(li);
+			li.SetData(tossData);
 		}
 
 		GetComponent<UIGrid>().Reposition();

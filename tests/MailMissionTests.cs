@@ -39,6 +39,19 @@ public class MailMissionTests
 	}
 
 	[Fact]
+	public void AMailWhoseTimeIsUpWhenTheListIsBuiltIsNotShown()
+	{
+		using (Game game = new Game())
+		{
+			GameServer.User u = game.Veteran();
+			game.Login();
+			lock (game.Server.Store) game.Server.Store.Give(u, 1, 3, "Just gone", "Pal").Expires = DateTime.UtcNow.AddSeconds(0.9);
+			game.Do("click LobbyGUIManager.OnMail");
+			Assert.Equal(2, All<LobbyMail>().Length);
+		}
+	}
+
+	[Fact]
 	public void AMailOverTheCapShowsText70AndOneAlreadyGoneText69()
 	{
 		using (Game game = new Game())
