@@ -8,6 +8,7 @@ public class TapjoyManager : MonoBehaviour
 {
 	static TapjoyManager instance;
 	Dictionary<string, TJPlacement> m_placements = new Dictionary<string, TJPlacement>();
+	List<TJPlacement> m_showWhenReady = new List<TJPlacement>();
 	TJPlacement m_videoPlacement;
 	TapjoyPlacement.BalanceType m_balanceType;
 	bool m_offerwall;
@@ -53,7 +54,16 @@ public class TapjoyManager : MonoBehaviour
 			m_placements[placementName] = placement;
 		}
 		placement.RequestContent();
-		if (showNow) {
+		if (showNow && !m_showWhenReady.Contains(placement)) {
+			m_showWhenReady.Add(placement);
+		}
+	}
+
+	// A placement's content loads after its request: one asked to show now is shown once it is ready.
+	void Update()
+	{
+		foreach (TJPlacement placement in m_showWhenReady.FindAll(p => p.IsContentReady())) {
+			m_showWhenReady.Remove(placement);
 			placement.ShowContent();
 		}
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the Tapjoy SDK (ads and offerwall). Nothing is shown: a placement, a video or the offerwall reports what it
-// would show and closes at the next frame. Connecting always succeeds; a video plays to its end unless the
+// would show and closes at the next frame. A placement's content is ready from the frame after its request (it loads
+// meanwhile). Connecting always succeeds; a video plays to its end unless the
 // TAPJOY_VIDEO setting is 0; the virtual-currency balance the offerwall and videos earn is kept here and grows by
 // the amount the TAPJOY_EARN setting gives (default 0: nothing was earned). Callbacks to destroyed objects (those of a
 // program that ended, Host.Reset) are dropped.
@@ -52,11 +53,12 @@ namespace TapjoyUnity
 	{
 		public readonly string name;
 		bool requested;
+		int requestedFrame;
 		public Action<TJPlacement> OnContentDismiss;
 		TJPlacement(string name) { this.name = name; }
 		public static TJPlacement CreatePlacement(string name) { return new TJPlacement(name); }
-		public void RequestContent() { requested = Tapjoy.IsConnected; }
-		public bool IsContentReady() { return requested && (!name.StartsWith("Video") || Tapjoy.VideoAvailable); }
+		public void RequestContent() { requested = Tapjoy.IsConnected; requestedFrame = Time.frameCount; }
+		public bool IsContentReady() { return requested && Time.frameCount > requestedFrame && (!name.StartsWith("Video") || Tapjoy.VideoAvailable); }
 		public void ShowContent()
 		{
 			if (!IsContentReady()) return;
