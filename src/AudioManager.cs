@@ -101,7 +101,7 @@ public static class AudioManager {
 		p.effectSource.PlayOneShot(clip, EffectVolume);
 	}
 
-	// The clip of this name from Resources; a clip that is not there is a clip named by the name (nothing is audible here).
+	// The clip of this name from Resources; a clip that is not there is a silent clip of that name.
 	private static AudioClip GetClip(string name) {
 		AudioClip clip;
 		if(clips.TryGetValue(name, out clip) && clip != null) {
@@ -109,8 +109,7 @@ public static class AudioManager {
 		}
 		clip = Resources.Load<AudioClip>(name);
 		if(clip == null) {
-			clip = new AudioClip();
-			clip.name = name;
+			clip = AudioClip.Create(name, 1, 1, 44100, false);
 		}
 		clips[name] = clip;
 		return clip;

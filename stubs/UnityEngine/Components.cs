@@ -81,7 +81,13 @@ namespace UnityEngine
 	}
 	public static class RenderSettings { public static bool fog; }
 
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object
+	{
+		AudioClip() { }
+		public float length;
+		/// <summary>A silent clip of the given samples.</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name, length = (float)lengthSamples / frequency }; }
+	}
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
