@@ -64,7 +64,7 @@ public class AppExitPanel : MonoBehaviour
         if (www.error == null)
         {
             m_BigBannerTexture.mainTexture = www.texture;
-            ExitBannerManager.Instance.BigBannerImage = www.texture;
+            if (ExitBannerManager.Instance != null) ExitBannerManager.Instance.BigBannerImage = www.texture;
         }
     }
 
@@ -75,7 +75,7 @@ public class AppExitPanel : MonoBehaviour
         if (www.error == null)
         {
             m_SmallBannerTexture.mainTexture = www.texture;
-            ExitBannerManager.Instance.SmallBannerImage = www.texture;
+            if (ExitBannerManager.Instance != null) ExitBannerManager.Instance.SmallBannerImage = www.texture;
         }
     }
 
@@ -128,12 +128,12 @@ public class AppExitPanel : MonoBehaviour
         {
             string strBannerLink = (string)jData["banner_link"];
             m_BannerLinkUrl = strBannerLink;
-            ExitBannerManager.Instance.LinkUrl = m_BannerLinkUrl;
+            if (ExitBannerManager.Instance != null) ExitBannerManager.Instance.LinkUrl = m_BannerLinkUrl;
         }
         else
         {
             m_BannerLinkUrl = null;
-            ExitBannerManager.Instance.LinkUrl = null;
+            if (ExitBannerManager.Instance != null) ExitBannerManager.Instance.LinkUrl = null;
         }
     }
 

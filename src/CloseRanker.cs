@@ -104,6 +104,7 @@ public class CloseRanker : MonoBehaviour
         {
             m_PhotoTexture.mainTexture = m_defultPhoto;
         }
+        www.Dispose();
     }
 
     private IEnumerator PhotoDown(AndroidBridge.FacebookFriendInfo friend)
@@ -122,5 +123,6 @@ public class CloseRanker : MonoBehaviour
         {
             m_PhotoTexture.mainTexture = m_defultPhoto;
         }
+        www.Dispose();
     }
 }

@@ -55,5 +55,6 @@ public class FacebookConnectPanel : MonoBehaviour
             m_MyPhoto.mainTexture = www.texture;
             AndroidBridge.Instance.PhotoTexture = www.texture;
         }
+        www.Dispose();
     }
 }

@@ -182,6 +182,7 @@ public class GameWebManager : MonoBehaviour
 
         m_isRequest = false;
 
+        bool badAnswer = false;
         if (www.error == null)
         {
             try
@@ -296,6 +297,10 @@ public class GameWebManager : MonoBehaviour
                     case WWWGameType.KeepLive:
                         ResponeKeepLive(jData);
                         break;
+
+                    case WWWGameType.Banner:
+                        ResponeBannerInfo(jData);
+                        break;
                     default:
                         Debug.Log("WaitForRequest: NO Type");
                         break;
@@ -304,10 +309,11 @@ public class GameWebManager : MonoBehaviour
             catch (LitJson.JsonException e)
             {
                 Debug.Log(e.ToString());
+                badAnswer = true;
             }
 
         }
-        else
+        if (www.error != null || badAnswer)
         {
             Debug.Log("WaitForRequest:Error");
 

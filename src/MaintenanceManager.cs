@@ -159,7 +159,7 @@ public class MaintenanceManager : MonoBehaviour {
                     m_retObject.SendMessage("CompleteMaintenance", 1, SendMessageOptions.DontRequireReceiver);
                 }
 			}
-            catch(JsonException e)
+            catch(System.Exception e)
             {
                 Debug.Log(e.ToString());
                 if (m_retObject != null)

@@ -100,6 +100,7 @@ public class TopRanker : MonoBehaviour {
 		{
 			m_PhotoTexture.mainTexture = m_defultPhoto;
 		}
+		www.Dispose();
 	}
 	IEnumerator PhotoDown(AndroidBridge.FacebookFriendInfo friend)
 	{
@@ -117,5 +118,6 @@ public class TopRanker : MonoBehaviour {
 		{
 			m_PhotoTexture.mainTexture = m_defultPhoto;
 		}
+		www.Dispose();
 	}
 }

@@ -90,6 +90,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Lets the answer go; a request still under way is left unread.</summary>
+		public void Dispose() { finished = true; body = null; }
+
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
 	}
 }
