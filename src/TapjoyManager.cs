@@ -62,9 +62,12 @@ public class TapjoyManager : MonoBehaviour
 	// A placement's content loads after its request: one asked to show now is shown once it is ready.
 	void Update()
 	{
-		foreach (TJPlacement placement in m_showWhenReady.FindAll(p => p.IsContentReady())) {
-			m_showWhenReady.Remove(placement);
-			placement.ShowContent();
+		for (int i = 0; i < m_showWhenReady.Count; i++) {
+			TJPlacement placement = m_showWhenReady[i];
+			if (placement.IsContentReady()) {
+				m_showWhenReady.RemoveAt(i--);
+				placement.ShowContent();
+			}
 		}
 	}
 
