@@ -474,12 +474,12 @@ public class Title : MonoBehaviour
 				long lLeftTime = long.Parse(GameData.Instance.AES_decrypt((string)jData[i]["lefttime"]));
 				if(iKind == 0)
 				{
-					GameData.m_EventExpLeftTime = Time.time + (long)lLeftTime;
+					GameData.m_EventExpLeftTime = Time.time + lLeftTime;
 					GameData.m_EventExpMultipleValue = float.Parse(GameData.Instance.AES_decrypt((string)jData[i]["mul"]), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else if(iKind == 1)
 				{
-					GameData.m_EventCoinLeftTime = Time.time + (long)lLeftTime;
+					GameData.m_EventCoinLeftTime = Time.time + lLeftTime;
 					GameData.m_EventCoinMultipleValue = float.Parse(GameData.Instance.AES_decrypt((string)jData[i]["mul"]), System.Globalization.CultureInfo.InvariantCulture);
 				}
 
@@ -646,7 +646,7 @@ public class Title : MonoBehaviour
 
 
 
-			if((object)jData["name"] == null)
+			if(jData["name"] == null)
 			{
 				m_userNamePanel.ShowPanel();
 			}
