@@ -1022,12 +1022,12 @@ public class GameWebManager : MonoBehaviour
             jData = jData["reponse"];
 
             string big = "";
-            string big_img = "";
+            string small = "";
             if (jData["big_image"] != null)
                 big = (string)jData["big_image"];
 
             if (jData["small_image"] != null)
-                big_img = (string)jData["small_image"];
+                small = (string)jData["small_image"];
 
             string banner_link = "";
             if (jData["banner_link"] != null)
