@@ -1282,11 +1282,11 @@ public class GameWebManager : MonoBehaviour
             int result_count = int.Parse(GameData.Instance.AES_decrypt((string)jData["received_count"]));
 
             System.Collections.ArrayList mailDatas = new System.Collections.ArrayList();
-            LitJson.JsonData jData1 = jData["presents"];
+            LitJson.JsonData presents = jData["presents"];
 
-            for (int i = 0; i < jData1.Count; i++)
+            for (int i = 0; i < presents.Count; i++)
             {
-                LitJson.JsonData presentsValue = jData1[i];
+                LitJson.JsonData presentsValue = presents[i];
 
                 int id = int.Parse(GameData.Instance.AES_decrypt((string)presentsValue["id"]));
                 int kind = int.Parse(GameData.Instance.AES_decrypt((string)presentsValue["kind"]));
@@ -1368,11 +1368,11 @@ public class GameWebManager : MonoBehaviour
             jData = jData["reponse"];
 
             System.Collections.ArrayList mailDatas = new System.Collections.ArrayList();
-            LitJson.JsonData jData1 = jData["presents"];
+            LitJson.JsonData presents = jData["presents"];
 
-            for (int i = 0; i < jData1.Count; i++)
+            for (int i = 0; i < presents.Count; i++)
             {
-                LitJson.JsonData presentsValue = jData1[i];
+                LitJson.JsonData presentsValue = presents[i];
 
                 int id = int.Parse(GameData.Instance.AES_decrypt((string)presentsValue["id"]));
                 int kind = int.Parse(GameData.Instance.AES_decrypt((string)presentsValue["kind"]));
