@@ -1308,14 +1308,14 @@ public class GameWebManager : MonoBehaviour
                 mailDatas.Add(mailData);
             }
 
-            TossData tmp = new TossData();
-            tmp.paramInt1 = result_count;
-            tmp.objectData = mailDatas;
+            TossData tossData = new TossData();
+            tossData.paramInt1 = result_count;
+            tossData.objectData = mailDatas;
 
             GameData.Coin = coin;
             GameData.ruby = gem;
 
-            reObject.SendMessage("OnReceiveAllMailComplete", tmp, SendMessageOptions.DontRequireReceiver);
+            reObject.SendMessage("OnReceiveAllMailComplete", tossData, SendMessageOptions.DontRequireReceiver);
         }
         else
         {
