@@ -46,8 +46,7 @@ public class SkillUpgradeData
             return;
         }
 		
-        GameData instance = GameData.Instance;
-        csv = instance.AES_decrypt(csv);
+        csv = GameData.Instance.AES_decrypt(csv);
         Load(System.Text.Encoding.UTF8.GetBytes(csv));
     }
     public void Load(byte[] csv)
