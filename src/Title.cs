@@ -82,9 +82,9 @@ public class Title : MonoBehaviour
 
 					if(Input.GetTouch(0).phase == TouchPhase.Ended)
 					{
-						Vector2 m_vMousePos = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("UI")).ScreenToWorldPoint(Input.GetTouch(0).position);
+						Vector2 touchWorldPos = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("UI")).ScreenToWorldPoint(Input.GetTouch(0).position);
 						
-						Ray2D ray = new Ray2D(m_vMousePos, Vector2.zero);
+						Ray2D ray = new Ray2D(touchWorldPos, Vector2.zero);
 						int layerMask = 1 << LayerMask.NameToLayer("UI");
 						RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, 100.0f, layerMask);
 						if(hit.collider == null)
