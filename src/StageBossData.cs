@@ -17,8 +17,7 @@ public class StageBossData
  			return;
  		}
  		
-		GameData instance = GameData.Instance;
-		csv = instance.AES_decrypt(csv);
+		csv = GameData.Instance.AES_decrypt(csv);
 		string[][] lines = CsvParser2.Parse(csv);
 		
         if (lines.Length - 1 > 0) {
