@@ -25,7 +25,6 @@ public class GameMissionPanel : MonoBehaviour
 		}
 		m_MissionItemList.Clear();
 
-		Transform itemParent = transform;
 		m_onGoingMissionList = GameData.Instance.GetOnGoingMission();
 
 		CharacterData charData = GameData.GetCharacterData(GameData.characterNumber);
@@ -49,7 +48,7 @@ public class GameMissionPanel : MonoBehaviour
 				continue;
 			}
 
-			GameObject _newMissionItem = Instantiate(m_OrgMissionItem, new Vector3(0f,0f,0f), Quaternion.identity) as GameObject;
+			GameObject _newMissionItem = Instantiate(m_OrgMissionItem, new Vector3(0f,0f,0f), Quaternion.identity);
 			_newMissionItem.transform.parent = transform;
 			_newMissionItem.transform.localScale = new Vector3(1, 1, 1);
 
