@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour
 			Destroy(m_Character.gameObject);
 		}
 		GameObject prefab = m_characterPrefabs[GameData.characterNumber];
-		m_Character = ((GameObject)Instantiate(prefab)).GetComponent<Character>();
+		m_Character = Instantiate(prefab).GetComponent<Character>();
 		m_Character.name = prefab.name;
 		LobbyGUIManager.Instance.gameObject.SetActive(false);
 		m_gui.gameObject.SetActive(true);
