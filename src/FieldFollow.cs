@@ -69,17 +69,17 @@ public class FieldFollow : MonoBehaviour
 		float scroll = move * moveScale;
 		var pool = MapManager.Instance.Pool;
 
-		Vector2 match = Vector3.zero;
+		Vector2 offset = Vector3.zero;
 
 		for( int i = 0; i < mapMaterial.Length; i++ ){
-			match = mapMaterial[i].mainTextureOffset;
-			match.y += scroll;
+			offset = mapMaterial[i].mainTextureOffset;
+			offset.y += scroll;
 
-			if( match.y > 1f ){
-				match.y -= (int)match.y;
+			if( offset.y > 1f ){
+				offset.y -= (int)offset.y;
 			}
 
-			mapMaterial[i].mainTextureOffset = match;
+			mapMaterial[i].mainTextureOffset = offset;
 		}
 
 		//object scroll
