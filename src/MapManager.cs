@@ -333,18 +333,18 @@ public class MapManager : MonoBehaviour
 	private string GetBlockPrefapName(string[] mapBlock)
 	{
 		
-		int num = mapBlock.Length;
+		int blockCount = mapBlock.Length;
 		
-		if(num == 0)
+		if(blockCount == 0)
 		{
 			return null;
 		}
-		else if(num == 1)
+		else if(blockCount == 1)
 		{
 			return mapBlock[0];
 		}
 		
-		int rand = Random.Range(0,num);
+		int rand = Random.Range(0,blockCount);
 		return mapBlock[rand];
 	}
     
