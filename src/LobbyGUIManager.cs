@@ -368,9 +368,9 @@ public class LobbyGUIManager : MonoBehaviour
 			int attAfter = characterData.att_add + (int)(att * upRatio);
 
 
-			instance.upgrade1AfterHPLabel.text = string.Format("{0} [ff0000](+{1})", row.hp_base,(int)hpAfter);
+			instance.upgrade1AfterHPLabel.text = string.Format("{0} [ff0000](+{1})", row.hp_base,hpAfter);
 			
-			instance.upgrade1AfterAttackLabel.text = string.Format("{0} [ff0000](+{1})", row.att_base, (int)attAfter);
+			instance.upgrade1AfterAttackLabel.text = string.Format("{0} [ff0000](+{1})", row.att_base, attAfter);
 			
 		} else {
 			
