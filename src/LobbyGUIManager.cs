@@ -308,7 +308,7 @@ public class LobbyGUIManager : MonoBehaviour
 
 		instance.m_userNameLabel.text =GameData.Name;
 
-		var rankData1 = GameData.rankData.Find(delegate(RankData.Row item) {
+		var nextRankData = GameData.rankData.Find(delegate(RankData.Row item) {
 			return item.level == (characterData.level+1);
 		});
 
@@ -318,10 +318,10 @@ public class LobbyGUIManager : MonoBehaviour
 		instance.reenlistLabel.text = characterData.reenlist.ToString();
 		
 		// 경험치 바
-		if(!rankData1.isLoaded){
+		if(!nextRankData.isLoaded){
 			instance.expBar.fillAmount = 0f;
 		}else{
-			float fillAmount = (float)characterData.exp / (float)rankData1.exp;
+			float fillAmount = (float)characterData.exp / (float)nextRankData.exp;
 			instance.expBar.fillAmount = fillAmount;
 		}
 		
