@@ -1018,12 +1018,12 @@ public void OnReenlistPopup(){
 	
 	public void OnUpgrade3 ()
 	{
-		if(TutorialManager.Instance.IsTutorial&& TutorialManager.Instance.GetCurrentEvent()!=10){
+		if(TutorialManager.Instance.IsTutorial&& TutorialManager.Instance.GetCurrentEvent()!=TutorialManager.EVENT_OPEN_UPGRADE){
 			return;
 		}
 
 		if(TutorialManager.Instance.IsTutorial){
-			TutorialManager.Instance.NextTutorialWithEvent(10);
+			TutorialManager.Instance.NextTutorialWithEvent(TutorialManager.EVENT_OPEN_UPGRADE);
 		}
 		
 		main = false;
