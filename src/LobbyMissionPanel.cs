@@ -37,8 +37,8 @@ public class LobbyMissionPanel : MonoBehaviour
 			MissionData.Mission mission = GameData.Instance.getMissionData(ongoto.id);
 			if(mission.type == MissionType.Level)
 			{
-				CharacterData currentCharacter1 = GameData.GetCharacterData(GameData.characterNumber);
-				ongoto.value = currentCharacter1.level;
+				CharacterData currentCharacter = GameData.GetCharacterData(GameData.characterNumber);
+				ongoto.value = currentCharacter.level;
 			}
 
 			if(ongoto.value >= mission.goal_value)
