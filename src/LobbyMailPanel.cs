@@ -34,9 +34,9 @@ public class LobbyMailPanel : MonoBehaviour
 			go.transform.parent = transform;
 			go.transform.localScale = new Vector3(1f, 1f, 1f);
 			var li = go.GetComponent<LobbyMail>();
-			var tossData = (LobbyMail.MailData)mailList[i];
+			var mailData = (LobbyMail.MailData)mailList[i];
 			m_LobbyMailList.Add(li);
-			li.SetData(tossData);
+			li.SetData(mailData);
 		}
 
 		GetComponent<UIGrid>().Reposition();
