@@ -44,7 +44,7 @@ public class DailyMissionPanel : MonoBehaviour
 
             if(m_DailyMissionLineList.Count < iLineIndex+1)
             {  //줄관리
-                GameObject dayMissionLineObject = (GameObject)GameObject.Instantiate(m_DailyLineObject, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+                GameObject dayMissionLineObject = GameObject.Instantiate(m_DailyLineObject, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
                 dayMissionLineObject.transform.parent = this.transform;
                 dayMissionLineObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 

@@ -30,7 +30,7 @@ public class LobbyMailPanel : MonoBehaviour
 		var parentTr = transform;
 		for(int i=0;i<mailList.Count;i++)
 		{
-			GameObject go = Instantiate(m_LobbyMailObject, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(m_LobbyMailObject, new Vector3(0, 0, 0), Quaternion.identity);
 			go.transform.parent = transform;
 			go.transform.localScale = new Vector3(1f, 1f, 1f);
 			var li = go.GetComponent<LobbyMail>();

@@ -43,7 +43,7 @@ public class LobbyMissionPanel : MonoBehaviour
 
 			if(ongoto.value >= mission.goal_value)
 			{
-				GameObject go = Instantiate(m_OrgMissionItem, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(m_OrgMissionItem, new Vector3(0, 0, 0), Quaternion.identity);
 				go.transform.parent = transform;
 				go.transform.localScale = new Vector3(1f, 1f, 1f);
 				var li = go.GetComponent<LobbyMissionItem>();
@@ -60,7 +60,7 @@ public class LobbyMissionPanel : MonoBehaviour
 			
 			if(ongoto.value < mission.goal_value)
 			{
-				GameObject go = Instantiate(m_OrgMissionItem, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(m_OrgMissionItem, new Vector3(0, 0, 0), Quaternion.identity);
 				go.transform.parent = transform;
 				go.transform.localScale = new Vector3(1f, 1f, 1f);
 				var li = go.GetComponent<LobbyMissionItem>();
