@@ -321,8 +321,7 @@ public class LobbyGUIManager : MonoBehaviour
 		if(!nextRankData.isLoaded){
 			instance.expBar.fillAmount = 0f;
 		}else{
-			float fillAmount = (float)characterData.exp / (float)nextRankData.exp;
-			instance.expBar.fillAmount = fillAmount;
+			instance.expBar.fillAmount = (float)characterData.exp / (float)nextRankData.exp;
 		}
 		
 		// 캐릭터 Rank
