@@ -91,8 +91,7 @@ public class RankingPanel : MonoBehaviour {
 			m_closeRankers[i].Show(id, facebook_id , rank, score, strKakaonName);
 		}
 
-		int bestscore = int.Parse(GameData.Instance.AES_decrypt((string)jData["score"]));
-		GameData.bestScore = bestscore;
+		GameData.bestScore = int.Parse(GameData.Instance.AES_decrypt((string)jData["score"]));
 
 		int lefttime = int.Parse(GameData.Instance.AES_decrypt((string)jData["lefttime"]));
 		m_rankLeftTime.gameObject.SetActive(true);
@@ -128,8 +127,7 @@ public class RankingPanel : MonoBehaviour {
 			m_closeRankers[i].Show(id, facebook_id , rank, score, strKakaonName);
 		}
 
-		int bestscore = int.Parse(GameData.Instance.AES_decrypt((string)jData["score"]));
-		GameData.bestScore = bestscore;
+		GameData.bestScore = int.Parse(GameData.Instance.AES_decrypt((string)jData["score"]));
 
 		int lefttime = int.Parse(GameData.Instance.AES_decrypt((string)jData["lefttime"]));
 		m_rankLeftTime.gameObject.SetActive(true);
