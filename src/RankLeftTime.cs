@@ -43,8 +43,7 @@ public class RankLeftTime : MonoBehaviour {
 			int min = (int)(lastTime/60);
 			lastTime -= min * 60;
 
-			string str = string.Format(TextManager.Instance.Find(t => t.id == 100).text, day, hour, min, (int)lastTime);
-			m_label.text = str;
+			m_label.text = string.Format(TextManager.Instance.Find(t => t.id == 100).text, day, hour, min, (int)lastTime);
 
 		}
 		else if(m_leftTime >= 60 * 60)
@@ -55,8 +54,7 @@ public class RankLeftTime : MonoBehaviour {
 			int min = (int)(lastTime/60);
 			lastTime -= min * 60;
 			
-			string str = string.Format(TextManager.Instance.Find(t => t.id == 101).text, hour, min, (int)lastTime);
-			m_label.text = str;
+			m_label.text = string.Format(TextManager.Instance.Find(t => t.id == 101).text, hour, min, (int)lastTime);
 		}
 		else if(m_leftTime >= 60)
 		{
@@ -64,14 +62,12 @@ public class RankLeftTime : MonoBehaviour {
 			int min = (int)(lastTime/60);
 			lastTime -= min * 60;
 			
-			string str = string.Format(TextManager.Instance.Find(t => t.id == 102).text, min, (int)lastTime);
-			m_label.text = str;
+			m_label.text = string.Format(TextManager.Instance.Find(t => t.id == 102).text, min, (int)lastTime);
 		}
 		else
 		{
 			float lastTime = m_leftTime;
-			string str = string.Format(TextManager.Instance.Find(t => t.id == 103).text, (int)lastTime);
-			m_label.text = str;
+			m_label.text = string.Format(TextManager.Instance.Find(t => t.id == 103).text, (int)lastTime);
 		}
 	}
 }
