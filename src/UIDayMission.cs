@@ -36,8 +36,7 @@ public class UIDayMission : MonoBehaviour {
 			{
 				value = 1.0f;
 			}
-			string str = string.Format("{0} / {1}", dayMissionData.getValue(), dayMissionData.goal);
-			m_Gage.SetData(value, str);
+			m_Gage.SetData(value, string.Format("{0} / {1}", dayMissionData.getValue(), dayMissionData.goal));
 		}
 		else
 		{
