@@ -308,7 +308,7 @@ public class LobbyGUIManager : MonoBehaviour
 
 		instance.m_userNameLabel.text =GameData.Name;
 
-		var rankData1 = GameData.rankData.Find(delegate(RankData.Row item) {
+		var nextRankData = GameData.rankData.Find(delegate(RankData.Row item) {
 			return item.level == (characterData.level+1);
 		});
 
@@ -318,11 +318,10 @@ public class LobbyGUIManager : MonoBehaviour
 		instance.reenlistLabel.text = characterData.reenlist.ToString();
 		
 		// 경험치 바
-		if(!rankData1.isLoaded){
+		if(!nextRankData.isLoaded){
 			instance.expBar.fillAmount = 0f;
 		}else{
-			float fillAmount = (float)characterData.exp / (float)rankData1.exp;
-			instance.expBar.fillAmount = fillAmount;
+			instance.expBar.fillAmount = (float)characterData.exp / (float)nextRankData.exp;
 		}
 		
 		// 캐릭터 Rank
@@ -368,9 +367,9 @@ public class LobbyGUIManager : MonoBehaviour
 			int attAfter = characterData.att_add + (int)(att * upRatio);
 
 
-			instance.upgrade1AfterHPLabel.text = string.Format("{0} [ff0000](+{1})", row.hp_base,(int)hpAfter);
+			instance.upgrade1AfterHPLabel.text = string.Format("{0} [ff0000](+{1})", row.hp_base,hpAfter);
 			
-			instance.upgrade1AfterAttackLabel.text = string.Format("{0} [ff0000](+{1})", row.att_base, (int)attAfter);
+			instance.upgrade1AfterAttackLabel.text = string.Format("{0} [ff0000](+{1})", row.att_base, attAfter);
 			
 		} else {
 			
@@ -1018,12 +1017,12 @@ public void OnReenlistPopup(){
 	
 	public void OnUpgrade3 ()
 	{
-		if(TutorialManager.Instance.IsTutorial&& TutorialManager.Instance.GetCurrentEvent()!=10){
+		if(TutorialManager.Instance.IsTutorial&& TutorialManager.Instance.GetCurrentEvent()!=TutorialManager.EVENT_OPEN_UPGRADE){
 			return;
 		}
 
 		if(TutorialManager.Instance.IsTutorial){
-			TutorialManager.Instance.NextTutorialWithEvent(10);
+			TutorialManager.Instance.NextTutorialWithEvent(TutorialManager.EVENT_OPEN_UPGRADE);
 		}
 		
 		main = false;

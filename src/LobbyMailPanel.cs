@@ -30,13 +30,13 @@ public class LobbyMailPanel : MonoBehaviour
 		var parentTr = transform;
 		for(int i=0;i<mailList.Count;i++)
 		{
-			GameObject go = Instantiate(m_LobbyMailObject, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(m_LobbyMailObject, new Vector3(0, 0, 0), Quaternion.identity);
 			go.transform.parent = transform;
 			go.transform.localScale = new Vector3(1f, 1f, 1f);
 			var li = go.GetComponent<LobbyMail>();
-			var tossData = (LobbyMail.MailData)mailList[i];
+			var mailData = (LobbyMail.MailData)mailList[i];
 			m_LobbyMailList.Add(li);
-			li.SetData(tossData);
+			li.SetData(mailData);
 		}
 
 		GetComponent<UIGrid>().Reposition();
