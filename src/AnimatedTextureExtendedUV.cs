@@ -44,7 +44,7 @@ public class AnimatedTextureExtendedUV : MonoBehaviour {
         int colNumber, int totalCells, int fps) {
 
         // Calculate index
-        int index = (int)((float)(time * fps));
+        int index = (int)(time * fps);
         // Repeat when exhausting all cells
         index = index % totalCells;
 

@@ -51,7 +51,7 @@ public class AnimatedTextureWithPool : MonoBehaviour {
         int colNumber, int totalCells, int fps) {
 
         // Calculate index
-        int index = (int)((float)(time * fps));
+        int index = (int)(time * fps);
         // Repeat when exhausting all cells
         index = index % totalCells;
 
