@@ -615,7 +615,7 @@ public class SoldierShortRange : EnemyBase
     {
         if (m_animator.GetBool("death"))
         {
-            Transform t = (Transform)GameManager.Instance.EtcPool.Spawn("fx_mon_dead", m_MyTransForm.position, Quaternion.Euler(new Vector3(-90f, 0, 0)));
+            Transform t = GameManager.Instance.EtcPool.Spawn("fx_mon_dead", m_MyTransForm.position, Quaternion.Euler(new Vector3(-90f, 0, 0)));
             DropItem();
             AudioManager.EffectAudioPlay("voice_soldier_dead_02", 0);
             AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
@@ -859,7 +859,7 @@ public class SoldierShortRange : EnemyBase
         {
             Vector3 pos = m_MyTransForm.position;
             pos.y = -0.3f;
-            Transform t = (Transform)GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90f, 0, 0)));
+            Transform t = GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90f, 0, 0)));
             AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
             GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
         }

@@ -145,7 +145,7 @@ public sealed class Tarantula : Character
 		GUIManager.SetHPBar();
 		GUIManager.SetCrazyBar(FeverGage / 100.0f);
 		GUIManager.SetActiveBar(m_activeSkillCoolTime / m_activeSkillCoolTimeMax);
-        GUIManager.SetPBBar((float)m_cooltimePBSkill / (float)PBMAXSP);
+        GUIManager.SetPBBar(m_cooltimePBSkill / PBMAXSP);
 	}
 
 
