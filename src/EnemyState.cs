@@ -1,4 +1,4 @@
-// The states of a field enemy (EnemyBase). AppearWait comes first: Grenadier tests the state against 0.
+// The states of a field enemy (EnemyBase).
 public enum EnemyState
 {
 	AppearWait,

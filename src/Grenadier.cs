@@ -792,7 +792,7 @@ public class Grenadier : EnemyBase {
 
 
 	public override void Disappear () {
-		if( m_state != EnemyState.Death && m_state != 0 ) {
+		if( m_state != EnemyState.Death && m_state != EnemyState.AppearWait ) {
 			Vector3 effectPosition = m_MyTransForm.position;
 			effectPosition.y = -0.3f;
 			Transform death = GameManager.Instance.EtcPool.Spawn("fx_mon_dead",effectPosition,Quaternion.Euler(new Vector3(-90,0,0)));
