@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 public class Grenadier : EnemyBase {
 	protected const int GRENADIER_MAX_BULLET_COUNT = 4;
@@ -700,7 +701,7 @@ public class Grenadier : EnemyBase {
 		
 		Damage (kickAssMessage.damage);
 		
-		if (kickAssMessage.kind == 0 && !m_animator.GetBool("death")) {
+		if (kickAssMessage.kind == DefineSkill.kick_ground && !m_animator.GetBool("death")) {
 			this.KickUP ();
 		} else {
 			this.KickMax (kickAssMessage);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 /// <summary>
 /// AttackAnimationイベントで攻撃
@@ -750,7 +751,7 @@ public class Hound : EnemyBase
 
 		Damage(kickAssMessage.damage);
 
-		if (kickAssMessage.kind == 0 && !m_animator.GetBool("death"))
+		if (kickAssMessage.kind == DefineSkill.kick_ground && !m_animator.GetBool("death"))
 		{
 			KickUP();
 		}

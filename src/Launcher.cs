@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 public class Launcher : EnemyBase
 {
@@ -827,7 +828,7 @@ public class Launcher : EnemyBase
         }
         Damage(kickAssMessage.damage);
 
-        if (kickAssMessage.kind == 0 && m_animator.GetBool("death") == false)
+        if (kickAssMessage.kind == DefineSkill.kick_ground && m_animator.GetBool("death") == false)
         {
             KickUP();
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 public class Shooter : EnemyBase
 {
@@ -1090,7 +1091,7 @@ public class Shooter : EnemyBase
             return;
         }
         this.Damage(kickAssMessage.damage);
-        if (kickAssMessage.kind == 0 && m_animator.GetBool("death") == false)
+        if (kickAssMessage.kind == DefineSkill.kick_ground && m_animator.GetBool("death") == false)
         {
             this.KickUP();
         }

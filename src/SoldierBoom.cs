@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Mad;
+using MyDefine;
 
 public class SoldierBoom : EnemyBase
 {
@@ -874,7 +875,7 @@ public class SoldierBoom : EnemyBase
 		}
 		
 		Damage(kickAssMessage.damage);
-		if(kickAssMessage.kind == 0 && m_Hp > 0){
+		if(kickAssMessage.kind == DefineSkill.kick_ground && m_Hp > 0){
 			//弱パンチ of 必殺
 			KickUP();
 		}else{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 
 //軍人
@@ -897,7 +898,7 @@ public class SoldierShortRange : EnemyBase
 
         //連射型で、まだ生きてたら
         //とりあえずキックのみ
-        if (kickAssMessage.kind == 0 && !m_animator.GetBool("death"))
+        if (kickAssMessage.kind == DefineSkill.kick_ground && !m_animator.GetBool("death"))
         {
             KickUP();
         }
