@@ -257,9 +257,9 @@ public class IronSteel : Boss {
 
 		Vector3 velocity = dir.normalized * m_dashSpeed * Time.deltaTime;
 		Vector3 newPosition = m_MyTransForm.position + velocity;
-		Vector3 tmp = newPosition - m_MyTransForm.position;
+		Vector3 moved = newPosition - m_MyTransForm.position;
 
-		if(tmp.magnitude >= dir.magnitude) {
+		if(moved.magnitude >= dir.magnitude) {
 			newPosition = m_dashGoalPos;
 			m_MyTransForm.position = newPosition;
 			for(int i=0;i<m_dashEffects.GetLength(0);i++) {
@@ -375,12 +375,12 @@ public class IronSteel : Boss {
 
 		Quaternion rotation = Quaternion.LookRotation(Vector3.up);
 
-		Transform missilePos = GameManager.Instance.BulletPool.Spawn(
+		Transform missile = GameManager.Instance.BulletPool.Spawn(
 					m_attackMissileName, m_wildMissileMuzzlePoints[muzzlePointIndex].position, rotation);
 
-		missilePos.gameObject.SetActive(true);
+		missile.gameObject.SetActive(true);
 
-		missilePos.GetComponent<RocketMovement>().Launcher(targetPosition);
+		missile.GetComponent<RocketMovement>().Launcher(targetPosition);
 		
 		AudioManager.EffectAudioPlay("effect_boss_missile_1shot");
 
@@ -685,8 +685,8 @@ public class IronSteel : Boss {
 
 		ChangeState(BossState.Damage);
 
-		Vector3 pos = m_playerTransForm.position - m_MyTransForm.position;
-		Vector3 effectPos = pos.normalized * pos.magnitude/2 + m_MyTransForm.position;
+		Vector3 dir = m_playerTransForm.position - m_MyTransForm.position;
+		Vector3 effectPos = dir.normalized * dir.magnitude/2 + m_MyTransForm.position;
 		effectPos.y = effectPos.y + 0.22f;
 	}
 
@@ -709,8 +709,8 @@ public class IronSteel : Boss {
 
 		
 		//지형 계산
-		Vector3 pos = kickAssMessage.position - m_MyTransForm.position;
-		Vector3 effectPos = pos.normalized * pos.magnitude/2 + m_MyTransForm.position;
+		Vector3 dir = kickAssMessage.position - m_MyTransForm.position;
+		Vector3 effectPos = dir.normalized * dir.magnitude/2 + m_MyTransForm.position;
 		effectPos.y = effectPos.y + 0.22f;
 		
 		ShowDamageEffect(effectPos);
@@ -731,14 +731,14 @@ public class IronSteel : Boss {
 
 		Vector3 direvtion = m_MyTransForm.position - pos;
 		direvtion.y = 0;
-		Vector3 velocity = direvtion.normalized * 1.0f + m_MyTransForm.position;
+		Vector3 newPosition = direvtion.normalized * 1.0f + m_MyTransForm.position;
 
 		// 위치 제한 합니다. 
-		if( velocity.magnitude > 4.9f ) {
-			velocity = velocity.normalized * 4.9f;
+		if( newPosition.magnitude > 4.9f ) {
+			newPosition = newPosition.normalized * 4.9f;
 		}
 
-		m_MyTransForm.position = velocity;
+		m_MyTransForm.position = newPosition;
 
 		if( m_state != BossState.Death && m_state != BossState.Damage ) {
 			ChangeState(BossState.Idle);
