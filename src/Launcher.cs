@@ -705,18 +705,18 @@ public class Launcher : EnemyBase
             FindPlayer();
         }
 
-        Vector3 playerPos = m_MyTransForm.position;
+        Vector3 myPos = m_MyTransForm.position;
 
         m_throwSpeedY = 0f;
 
-        Vector3 dir = playerPos - m_playerTransForm.position;
+        Vector3 dir = myPos - m_playerTransForm.position;
         dir.y = 0;
 
-        playerPos += dir.normalized * 0.2f;
-        m_MyTransForm.position = playerPos;
+        myPos += dir.normalized * 0.2f;
+        m_MyTransForm.position = myPos;
 
-        playerPos.y += 0.15f;
-        ShowDamageEffect(playerPos);
+        myPos.y += 0.15f;
+        ShowDamageEffect(myPos);
         ChangeState(EnemyState.Damage);
 
     }
