@@ -507,10 +507,10 @@ public class SoldierShooter : EnemyBase {
 		}
 
 		Quaternion bulletAngle = Quaternion.LookRotation (m_MyTransForm.forward);
-        Transform getTransform = GameManager.Instance.BulletPool.Spawn(bulletName, muzzlePoint.position, bulletAngle);
-        getTransform.gameObject.SetActive(true);
-        getTransform.gameObject.SendMessage("SetPosition", muzzlePoint.position);
-        getTransform.gameObject.SendMessage("SetDamageValue", m_attackDamage, SendMessageOptions.DontRequireReceiver);
+        Transform bullet = GameManager.Instance.BulletPool.Spawn(bulletName, muzzlePoint.position, bulletAngle);
+        bullet.gameObject.SetActive(true);
+        bullet.gameObject.SendMessage("SetPosition", muzzlePoint.position);
+        bullet.gameObject.SendMessage("SetDamageValue", m_attackDamage, SendMessageOptions.DontRequireReceiver);
 
 		float volume = 0.0f;
 		fireEffect.Play ();
