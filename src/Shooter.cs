@@ -996,9 +996,9 @@ public class Shooter : EnemyBase
             pos.z += randZ;
             pos.y = -0.01f;
 
-            Transform fttpos = m_soldierBoomBulletR.transform;
-            Quaternion rot = fttpos.rotation;
-            Transform boomTrans = GameManager.Instance.BulletPool.Spawn(m_soldierBoomName, fttpos.position, rot);
+            Transform heldBoom = m_soldierBoomBulletR.transform;
+            Quaternion rot = heldBoom.rotation;
+            Transform boomTrans = GameManager.Instance.BulletPool.Spawn(m_soldierBoomName, heldBoom.position, rot);
             boomTrans.gameObject.SetActive(true);
 
             BoomSoliderMovement boomSoliderMovement = boomTrans.GetComponent<BoomSoliderMovement>();
@@ -1015,9 +1015,9 @@ public class Shooter : EnemyBase
             pos.z += randZ;
             pos.y = -0.01f;
 
-            Transform fttpos = m_soldierBoomBulletL.transform;
-            Quaternion rot = fttpos.rotation;
-            Transform boomTrans = GameManager.Instance.BulletPool.Spawn(m_soldierBoomName, fttpos.position, rot);
+            Transform heldBoom = m_soldierBoomBulletL.transform;
+            Quaternion rot = heldBoom.rotation;
+            Transform boomTrans = GameManager.Instance.BulletPool.Spawn(m_soldierBoomName, heldBoom.position, rot);
             boomTrans.gameObject.SetActive(true);
 
             BoomSoliderMovement boomSoliderMovement = boomTrans.GetComponent<BoomSoliderMovement>();
