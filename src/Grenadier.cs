@@ -683,8 +683,7 @@ public class Grenadier : EnemyBase {
 		
 		m_throwSpeedXZApply = (m_throwSpeedXZ/throwNumber)*addVec;
 		m_throwSpeedY = (m_throwSpeedYConst/throwNumber);
-		Quaternion qua =  Quaternion.LookRotation (throwVec*-1);
-		m_MyTransForm.rotation = qua;
+		m_MyTransForm.rotation = Quaternion.LookRotation (throwVec*-1);
 		m_impactPoint = m_MyTransForm.position;
 		
 		Vector3 myPos = m_MyTransForm.position;

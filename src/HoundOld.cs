@@ -433,8 +433,7 @@ public class HoundOld : EnemyBase
         float multiple = Random.Range(1f, 2f);
         m_throwSpeedXZApply = (m_throwSpeedXZ / multiple) * 1;
         m_throwSpeedY = m_throwSpeedYConst / multiple;
-        Quaternion temp = Quaternion.LookRotation(ptoe *-1.0f);
-        m_MyTransForm.rotation = temp;
+        m_MyTransForm.rotation = Quaternion.LookRotation(ptoe *-1.0f);
 
         m_impactPoint = m_MyTransForm.position;
         Vector3 pos = m_MyTransForm.position;
