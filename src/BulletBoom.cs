@@ -109,14 +109,14 @@ public class BulletBoom : MonoBehaviour
             if (Vector3.Distance(trans.position, myTransform.position) > m_boomRange)
                 continue;
 
-            EnemyBase use = trans.gameObject.GetComponent<EnemyBase>();
+            EnemyBase enemyBase = trans.gameObject.GetComponent<EnemyBase>();
             Vector3 pos = Vector3.zero;
-            if (use)
+            if (enemyBase)
             {
-                pos = use.MyTransForm.position;
+                pos = enemyBase.MyTransForm.position;
                 pos.y = 0;
 
-                if (!use.IsEnableInteraction())
+                if (!enemyBase.IsEnableInteraction())
                     continue;
             }
             else
