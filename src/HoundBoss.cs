@@ -132,9 +132,9 @@ public class HoundBoss : EnemyBase
     private void UpdateDamage()
     {
         Vector3 pos = m_MyTransForm.position;
-        float currentSpeedY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
-        pos.y += currentSpeedY;
+        pos.y += moveY;
 
         if (pos.y <= 0f)
         {

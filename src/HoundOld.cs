@@ -180,10 +180,10 @@ public class HoundOld : EnemyBase
         Vector3 movevec = m_throwXZVec * move;
         pos = pos+movevec;
 
-        float currentSpeedY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
 
-        pos.y += currentSpeedY;
+        pos.y += moveY;
         if(pos.y <= 0f){
             pos.y = 0;
             if((m_impactPoint - pos).magnitude > 1f)

@@ -704,9 +704,9 @@ public class SoldierShortRange : EnemyBase
             return;
         }
 
-        float foward_level = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
-        vec.y += foward_level;
+        vec.y += moveY;
 
         if (vec.y <= 0)
         {
@@ -753,9 +753,9 @@ public class SoldierShortRange : EnemyBase
         Vector3 forward = m_throwXZVec * forward_level;
         vec = vec + forward;
 
-        float foward_level = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
-        vec.y += foward_level;
+        vec.y += moveY;
 
         if (vec.y <= 0)
         {
