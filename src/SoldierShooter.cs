@@ -554,14 +554,14 @@ public class SoldierShooter : EnemyBase {
 		if (player == null) {
 			FindPlayer ();
 		}
-		Vector3 moveVec = m_MyTransForm.position;
+		Vector3 myPos = m_MyTransForm.position;
 		m_throwSpeedY = 0;
-		Vector3 vecTarget = moveVec - m_playerTransForm.position;
+		Vector3 vecTarget = myPos - m_playerTransForm.position;
 		vecTarget.y = 0;
-		moveVec += vecTarget.normalized * 0.20f;
-		m_MyTransForm.position = moveVec;
-		moveVec.y += 0.15f;
-		ShowDamageEffect (moveVec);
+		myPos += vecTarget.normalized * 0.20f;
+		m_MyTransForm.position = myPos;
+		myPos.y += 0.15f;
+		ShowDamageEffect (myPos);
 		ChangeState (EnemyState.Damage);
 	}
 
