@@ -797,9 +797,9 @@ public sealed class Tarantula : Character
 
 			if(hitnum >= 4)
 			{
-				Vector3 effectPos2 = m_myTransform.position;
-				effectPos2.y = 0.4f;
-				GameManager.Instance.EtcPool.Spawn("Critical", effectPos2, Quaternion.identity);
+				Vector3 criticalPos = m_myTransform.position;
+				criticalPos.y = 0.4f;
+				GameManager.Instance.EtcPool.Spawn("Critical", criticalPos, Quaternion.identity);
 			}
 		}
 	}
@@ -1070,14 +1070,14 @@ public sealed class Tarantula : Character
 			if(fTimeShot >= 0.1f)
 			{
 				fTimeShot = 0.0f;
-				Transform tf2 = GameManager.Instance.CharacterBulletPool.Spawn("ta_bullet_grandfinal", m_MuzzlePoint.position, Quaternion.LookRotation(m_myTransform.forward));
-				Bullet bullet2 = tf2.gameObject.GetComponent<Bullet>();
-				int iDamage2 = (int)m_activeSkillGunAttack;
+				Transform shotTf = GameManager.Instance.CharacterBulletPool.Spawn("ta_bullet_grandfinal", m_MuzzlePoint.position, Quaternion.LookRotation(m_myTransform.forward));
+				Bullet shotBullet = shotTf.gameObject.GetComponent<Bullet>();
+				int shotDamage = (int)m_activeSkillGunAttack;
 				if(m_powerTime > 0.0f)
 				{
-					iDamage2 = iDamage2 * 2;
+					shotDamage = shotDamage * 2;
 				}
-				bullet2.SetInit(iDamage2, false);
+				shotBullet.SetInit(shotDamage, false);
 				AudioManager.EffectAudioPlay ("gunshot_p90_01", 0.0f);
 			}
 			yield return null;
