@@ -535,8 +535,8 @@ public class Launcher : EnemyBase
         }
 
 
-        Vector3 Distance2 = m_playerTransForm.position - m_MyTransForm.position;
-        Distance2.y = 0;
+        Vector3 toPlayer = m_playerTransForm.position - m_MyTransForm.position;
+        toPlayer.y = 0;
         if ((GameManager.m_Character.GetMoveMaxZ() - 0.8f) > m_MyTransForm.position.z)
         {
             ChangeState(EnemyState.Retreat);
