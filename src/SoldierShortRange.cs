@@ -449,13 +449,13 @@ public class SoldierShortRange : EnemyBase
             GameManager.m_Character.CharState == CharacterState.ActiveSkill ||
             GameManager.m_Character.CharState == CharacterState.Fever)
         {
-            Vector3 move2 = new Vector3(0, 0, 0);
+            Vector3 feverMove = new Vector3(0, 0, 0);
             if (GameManager.m_Character.CharState != CharacterState.ActiveSkill)
             {
-                move2.z -= MapManager.Speed;
+                feverMove.z -= MapManager.Speed;
             }
 
-            m_rb.velocity = move2;
+            m_rb.velocity = feverMove;
         }
         else
         {
