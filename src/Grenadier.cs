@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 public class Grenadier : EnemyBase {
 	protected const int GRENADIER_MAX_BULLET_COUNT = 4;
@@ -682,8 +683,7 @@ public class Grenadier : EnemyBase {
 		
 		m_throwSpeedXZApply = (m_throwSpeedXZ/throwNumber)*addVec;
 		m_throwSpeedY = (m_throwSpeedYConst/throwNumber);
-		Quaternion qua =  Quaternion.LookRotation (throwVec*-1);
-		m_MyTransForm.rotation = qua;
+		m_MyTransForm.rotation = Quaternion.LookRotation (throwVec*-1);
 		m_impactPoint = m_MyTransForm.position;
 		
 		Vector3 myPos = m_MyTransForm.position;
@@ -700,7 +700,7 @@ public class Grenadier : EnemyBase {
 		
 		Damage (kickAssMessage.damage);
 		
-		if (kickAssMessage.kind == 0 && !m_animator.GetBool("death")) {
+		if (kickAssMessage.kind == DefineSkill.kick_ground && !m_animator.GetBool("death")) {
 			this.KickUP ();
 		} else {
 			this.KickMax (kickAssMessage);
@@ -792,7 +792,7 @@ public class Grenadier : EnemyBase {
 
 
 	public override void Disappear () {
-		if( m_state != EnemyState.Death && m_state != 0 ) {
+		if( m_state != EnemyState.Death && m_state != EnemyState.AppearWait ) {
 			Vector3 effectPosition = m_MyTransForm.position;
 			effectPosition.y = -0.3f;
 			Transform death = GameManager.Instance.EtcPool.Spawn("fx_mon_dead",effectPosition,Quaternion.Euler(new Vector3(-90,0,0)));

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 public class Launcher : EnemyBase
 {
@@ -534,8 +535,8 @@ public class Launcher : EnemyBase
         }
 
 
-        Vector3 Distance2 = m_playerTransForm.position - m_MyTransForm.position;
-        Distance2.y = 0;
+        Vector3 toPlayer = m_playerTransForm.position - m_MyTransForm.position;
+        toPlayer.y = 0;
         if ((GameManager.m_Character.GetMoveMaxZ() - 0.8f) > m_MyTransForm.position.z)
         {
             ChangeState(EnemyState.Retreat);
@@ -704,18 +705,18 @@ public class Launcher : EnemyBase
             FindPlayer();
         }
 
-        Vector3 playerPos = m_MyTransForm.position;
+        Vector3 myPos = m_MyTransForm.position;
 
         m_throwSpeedY = 0f;
 
-        Vector3 dir = playerPos - m_playerTransForm.position;
+        Vector3 dir = myPos - m_playerTransForm.position;
         dir.y = 0;
 
-        playerPos += dir.normalized * 0.2f;
-        m_MyTransForm.position = playerPos;
+        myPos += dir.normalized * 0.2f;
+        m_MyTransForm.position = myPos;
 
-        playerPos.y += 0.15f;
-        ShowDamageEffect(playerPos);
+        myPos.y += 0.15f;
+        ShowDamageEffect(myPos);
         ChangeState(EnemyState.Damage);
 
     }
@@ -827,7 +828,7 @@ public class Launcher : EnemyBase
         }
         Damage(kickAssMessage.damage);
 
-        if (kickAssMessage.kind == 0 && m_animator.GetBool("death") == false)
+        if (kickAssMessage.kind == DefineSkill.kick_ground && m_animator.GetBool("death") == false)
         {
             KickUP();
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyDefine;
 
 
 //軍人
@@ -448,13 +449,13 @@ public class SoldierShortRange : EnemyBase
             GameManager.m_Character.CharState == CharacterState.ActiveSkill ||
             GameManager.m_Character.CharState == CharacterState.Fever)
         {
-            Vector3 move2 = new Vector3(0, 0, 0);
+            Vector3 feverMove = new Vector3(0, 0, 0);
             if (GameManager.m_Character.CharState != CharacterState.ActiveSkill)
             {
-                move2.z -= MapManager.Speed;
+                feverMove.z -= MapManager.Speed;
             }
 
-            m_rb.velocity = move2;
+            m_rb.velocity = feverMove;
         }
         else
         {
@@ -615,7 +616,7 @@ public class SoldierShortRange : EnemyBase
     {
         if (m_animator.GetBool("death"))
         {
-            Transform t = (Transform)GameManager.Instance.EtcPool.Spawn("fx_mon_dead", m_MyTransForm.position, Quaternion.Euler(new Vector3(-90f, 0, 0)));
+            Transform t = GameManager.Instance.EtcPool.Spawn("fx_mon_dead", m_MyTransForm.position, Quaternion.Euler(new Vector3(-90f, 0, 0)));
             DropItem();
             AudioManager.EffectAudioPlay("voice_soldier_dead_02", 0);
             AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
@@ -703,9 +704,9 @@ public class SoldierShortRange : EnemyBase
             return;
         }
 
-        float foward_level = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
-        vec.y += foward_level;
+        vec.y += moveY;
 
         if (vec.y <= 0)
         {
@@ -752,9 +753,9 @@ public class SoldierShortRange : EnemyBase
         Vector3 forward = m_throwXZVec * forward_level;
         vec = vec + forward;
 
-        float foward_level = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
+        float moveY = m_throwSpeedY * Time.deltaTime - 0.5f * m_gravity * Time.deltaTime * Time.deltaTime;
         m_throwSpeedY = m_throwSpeedY - m_gravity * Time.deltaTime;
-        vec.y += foward_level;
+        vec.y += moveY;
 
         if (vec.y <= 0)
         {
@@ -859,7 +860,7 @@ public class SoldierShortRange : EnemyBase
         {
             Vector3 pos = m_MyTransForm.position;
             pos.y = -0.3f;
-            Transform t = (Transform)GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90f, 0, 0)));
+            Transform t = GameManager.Instance.EtcPool.Spawn("fx_mon_dead", pos, Quaternion.Euler(new Vector3(-90f, 0, 0)));
             AudioManager.EffectAudioPlay("effect_explosion_normal_02", 0);
             GameManager.Instance.EnemyPool.Despawn(m_MyTransForm);
         }
@@ -897,7 +898,7 @@ public class SoldierShortRange : EnemyBase
 
         //連射型で、まだ生きてたら
         //とりあえずキックのみ
-        if (kickAssMessage.kind == 0 && !m_animator.GetBool("death"))
+        if (kickAssMessage.kind == DefineSkill.kick_ground && !m_animator.GetBool("death"))
         {
             KickUP();
         }
