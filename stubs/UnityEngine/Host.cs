@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Object> toDestroy = new List<Object>();
-		static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static List<Component> deferred;
@@ -59,7 +58,7 @@ namespace UnityEngine
 			else if (statics != null)
 				foreach (KeyValuePair<FieldInfo, object> p in statics) p.Key.SetValue(null, Copy(p.Value));
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-			objects.Clear(); toDestroy.Clear(); timedDestroy.Clear(); scenes.Clear(); prefabs.Clear();
+			objects.Clear(); toDestroy.Clear(); scenes.Clear(); prefabs.Clear();
 			deferred = null; pendingLoad = null; QuitRequested = false; LoadedScene = "";
 			Time.Reset(); Input.Reset(); Application.Reset(); PlayerPrefs.Reload();
 		}
@@ -135,7 +134,6 @@ namespace UnityEngine
 			Physics.Step();
 			foreach (MonoBehaviour b in live) if (Runs(b) && b.started) Messages.Call(b, "LateUpdate", null);
 			Input.EndFrame();
-			foreach (KeyValuePair<Object, float> d in timedDestroy.Where(d => d.Value <= Time.time).ToList()) { timedDestroy.Remove(d); MarkDestroy(d.Key); }
 			while (toDestroy.Count > 0)
 			{
 				Object o = toDestroy[0];
@@ -198,7 +196,6 @@ namespace UnityEngine
 		}
 
 		internal static void MarkDestroy(Object o) { if (!toDestroy.Contains(o)) toDestroy.Add(o); }
-		internal static void DestroyLater(Object o, float at) { timedDestroy.Add(new KeyValuePair<Object, float>(o, at)); }
 		internal static void DestroyNow(Object o)
 		{
 			if (o == null) return;

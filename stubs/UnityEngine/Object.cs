@@ -24,13 +24,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static void Destroy(Object o) { Destroy(o, 0); }
-		public static void Destroy(Object o, float t)
-		{
-			if (o == null) return;
-			if (t > 0) Host.DestroyLater(o, Time.time + t);
-			else Host.MarkDestroy(o);
-		}
+		public static void Destroy(Object o) { if (o != null) Host.MarkDestroy(o); }
 		public static void DestroyImmediate(Object o) { if (o != null) Host.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
