@@ -60,7 +60,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); toDestroy.Clear(); scenes.Clear(); prefabs.Clear();
 			deferred = null; pendingLoad = null; QuitRequested = false; LoadedScene = "";
-			Time.Reset(); Input.Reset(); Application.Reset(); PlayerPrefs.Reload();
+			Time.Reset(); Input.Reset(); PlayerPrefs.Reload();
 		}
 
 		// A new list or dictionary with the same items (an item found in map becomes its copy); other values as they are.

@@ -28,9 +28,7 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 	public enum KeyCode { Escape = 27 }
 
@@ -43,8 +41,7 @@ namespace UnityEngine
 		/// <summary>The host sets a touch for the coming frame (and the mouse with it, as a phone's player does).</summary>
 		public static void SetTouch(Vector2 position, TouchPhase phase)
 		{
-			Touch t = new Touch { position = position, phase = phase, tapCount = 1 };
-			if (current.Count > 0) t.deltaPosition = position - current[0].position;
+			Touch t = new Touch { position = position, phase = phase };
 			current.Clear();
 			current.Add(t);
 			mousePosition = position;
@@ -54,7 +51,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			current.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
-			for (int i = 0; i < current.Count; i++) { Touch t = current[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; current[i] = t; }
+			for (int i = 0; i < current.Count; i++) { Touch t = current[i]; t.phase = TouchPhase.Stationary; current[i] = t; }
 			down.Clear();
 		}
 		internal static void Reset() { current.Clear(); EndFrame(); }
@@ -80,14 +77,11 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE") ?? "English");
 		public static string loadedLevelName { get { return Host.LoadedScene; } }
-		/// <summary>Pages the game opened (Application.OpenURL), newest last.</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static void LoadLevel(string name) { Host.LoadScene(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Host.LoadSceneAsync(name); }
 		public static void Quit() { Debug.Log("Application.Quit"); Host.QuitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); OpenedUrls.Add(url); }
-		internal static void Reset() { OpenedUrls.Clear(); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 	}
 
 	public class AsyncOperation : YieldInstruction
