@@ -63,15 +63,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -120,7 +111,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y == null || y is WaitForEndOfFrame || y is WaitForFixedUpdate) { waiting = Host.NextFrame; return; }
+				if (y == null) { waiting = Host.NextFrame; return; }
 				if (y is IEnumerator && !(y is WWW)) { stack.Push((IEnumerator)y); continue; }
 				waiting = y;
 				if (y is WaitForSeconds) { waitUntil = Time.time + ((WaitForSeconds)y).seconds; return; }
