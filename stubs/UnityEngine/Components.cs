@@ -59,7 +59,7 @@ namespace UnityEngine
 		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class TrailRenderer : Renderer { public float time; public void Clear() { } }
+	public class TrailRenderer : Renderer { }
 
 	public class Camera : Behaviour
 	{
@@ -84,9 +84,8 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		AudioClip() { }
-		public float length;
-		/// <summary>A silent clip of the given samples.</summary>
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name, length = (float)lengthSamples / frequency }; }
+		/// <summary>A silent clip of that name.</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name }; }
 	}
 	public class AudioSource : Behaviour
 	{
