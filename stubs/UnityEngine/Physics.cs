@@ -101,7 +101,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
 	}
 
 	public struct LayerMask
@@ -120,7 +119,7 @@ namespace UnityEngine
 			{
 				Vector2 p = origin + direction.normalized * d;
 				Collider2D hit = Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && (layerMask & 1 << c.gameObject.layer) != 0 && c.Contains(p));
-				if (hit != null) return new RaycastHit2D { collider = hit, point = p };
+				if (hit != null) return new RaycastHit2D { collider = hit };
 			}
 			return new RaycastHit2D();
 		}
