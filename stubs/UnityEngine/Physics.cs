@@ -106,7 +106,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public static int NameToLayer(string n) { int i = Array.IndexOf(names, n); return i; }
+		public static int NameToLayer(string n) { return Array.IndexOf(names, n); }
 	}
 
 	public static class Physics2D
