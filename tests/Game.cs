@@ -2,7 +2,6 @@
 // server stand-in in-process on a free port and the game's requests sent to it through HTTP_PROXY.
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI) as TextPixelPerfect calls it: Text keeps its text and measures it plainly
 // (half the font size a character, the font size a line); rectTransform is the object's RectTransform. No rendering.
 // UnityEngine.Events is only imported by the game (FieldFollow), nothing of it is used.
-using System;
 using System.Linq;
 
 namespace UnityEngine.UI

@@ -1,7 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP with System.Net.Http. Requests go through the proxy named by the
 // standard HTTP_PROXY setting, so the game's own addresses reach the server stand-in on this machine.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
