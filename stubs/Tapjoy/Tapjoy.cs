@@ -1,5 +1,5 @@
 // Stand-in for the Tapjoy SDK (ads and offerwall). Nothing is shown: a placement, a video or the offerwall reports what it
-// would show and closes at the next frame. A placement's content is ready from the frame after its request (it loads
+// would show and closes at once. A placement's content is ready from the frame after its request (it loads
 // meanwhile). Connecting always succeeds; a video plays to its end unless the
 // TAPJOY_VIDEO setting is 0; the virtual-currency balance the offerwall and videos earn is kept here and grows by
 // the amount the TAPJOY_EARN setting gives (default 0: nothing was earned). Callbacks to destroyed objects (those of a

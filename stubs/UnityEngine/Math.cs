@@ -193,7 +193,7 @@ namespace UnityEngine
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0, length); }
 	}
 
-	// Seeded so that runs repeat: the host may set Seed.
+	// Seeded so that runs repeat: a test may set seed.
 	public static class Random
 	{
 		static System.Random rng = new System.Random(1);
