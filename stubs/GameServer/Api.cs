@@ -78,7 +78,6 @@ namespace GameServer
             else u = store.ByGuest(guest) ?? throw Fail(3, $"no guest {guest}");
             if (u.Blocked) throw Fail(-10, $"user {u.Id} is blocked");
             u.Identifier = r.Dec("identifier");
-            u.Language = r.Plain("language");
             int zepeNo = u.ZepeId == null ? 0 : int.TryParse(u.ZepeId, out int z) && z != 0 ? z : u.Id;
             return new JsonObject
             {
