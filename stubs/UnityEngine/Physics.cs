@@ -101,13 +101,12 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
 	}
 
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public static int NameToLayer(string n) { int i = Array.IndexOf(names, n); return i; }
+		public static int NameToLayer(string n) { return Array.IndexOf(names, n); }
 	}
 
 	public static class Physics2D
@@ -120,7 +119,7 @@ namespace UnityEngine
 			{
 				Vector2 p = origin + direction.normalized * d;
 				Collider2D hit = Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && (layerMask & 1 << c.gameObject.layer) != 0 && c.Contains(p));
-				if (hit != null) return new RaycastHit2D { collider = hit, point = p };
+				if (hit != null) return new RaycastHit2D { collider = hit };
 			}
 			return new RaycastHit2D();
 		}
