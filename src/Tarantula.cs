@@ -616,7 +616,7 @@ public sealed class Tarantula : Character
 		{
 			GameManager.Instance.ShowBossWarnning();
 		}
-		TutorialManager.Instance.NextTutorialWithEvent(0);
+		TutorialManager.Instance.NextTutorialWithEvent(TutorialManager.EVENT_PB_SKILL);
 	}
 
 	private void OnPBSkillRunAttackEnd()
@@ -745,7 +745,7 @@ public sealed class Tarantula : Character
 		}
 		if(TutorialManager.Instance.IsTutorial)
 		{
-			TutorialManager.Instance.NextTutorialWithEvent(6);
+			TutorialManager.Instance.NextTutorialWithEvent(TutorialManager.EVENT_ACTIVE_SKILL);
 		}
 	}
 
