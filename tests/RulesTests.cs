@@ -1,4 +1,4 @@
-// The rules every job rests on: the tables' CSV form and the one AES scheme of the game and its server.
+// The rules the game rests on: the tables' CSV form and the one AES scheme of the game and its server.
 using Xunit;
 
 public class RulesTests
